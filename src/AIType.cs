@@ -1,0 +1,7 @@
+public enum AIType
+{
+    PunchAndStab,
+    Retreat,
+    Heal,
+    RoarAndSwitch
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Attack skill data")]
+public class AttackSkillInfo : ActiveSkillInfo
+{
+	public SoundEntity critSound;
+}

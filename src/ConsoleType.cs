@@ -1,0 +1,5 @@
+public enum ConsoleType
+{
+    Level,
+    Battle
+}

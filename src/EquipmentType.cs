@@ -1,0 +1,8 @@
+public enum EquipmentType
+{
+    Weapon,
+    Armor,
+    Ring,
+    Backpack,
+    Utility
+}

@@ -1,0 +1,5 @@
+interface IAdaptiveUI
+{
+    void SwitchToLandscape();
+    void SwitchToPortrait();
+}

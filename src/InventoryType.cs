@@ -1,0 +1,6 @@
+public enum InventoryType
+{
+    Player,
+    Shop,
+    Enemy
+}

@@ -1,0 +1,14 @@
+namespace Ionic.Zlib {
+    
+    
+    internal enum BlockState {
+        
+        NeedMore = 0,
+        
+        BlockDone = 1,
+        
+        FinishStarted = 2,
+        
+        FinishDone = 3,
+    }
+}

@@ -1,0 +1,7 @@
+public enum ItemHolderType
+{
+    Floor,
+    Wall,
+    Decoration,
+    EntireRoom
+}

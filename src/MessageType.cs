@@ -1,0 +1,6 @@
+public enum MessageType
+{
+    Regular,
+    Negative,
+    Positive
+}

@@ -1,0 +1,12 @@
+namespace PlayFab.ClientModels {
+    
+    
+    public enum CloudScriptRevisionOption {
+        
+        Live = 0,
+        
+        Latest = 1,
+        
+        Specific = 2,
+    }
+}

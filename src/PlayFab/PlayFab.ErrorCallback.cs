@@ -1,0 +1,7 @@
+using PlayFab;
+
+namespace PlayFab {
+    
+    
+    public delegate void ErrorCallback(PlayFabError error);
+}

@@ -1,0 +1,12 @@
+namespace PlayFab {
+    
+    
+    public enum WebRequestType {
+        
+        UnityWww = 0,
+        
+        HttpWebRequest = 1,
+        
+        CustomHttp = 2,
+    }
+}

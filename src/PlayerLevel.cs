@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Serializable, so Unity can store these fields, for example in arrays set in the inspector.
+/// </summary>
+[Serializable]
+public struct PlayerLevel
+{
+    public int experienceNeeded;
+    public StatModifier[] statModifiers;
+}

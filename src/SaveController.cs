@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public static class SaveController
+{
+
+    public static void Save()
+    {
+
+    }
+
+    public static void Load()
+    {
+       
+    }
+}

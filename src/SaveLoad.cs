@@ -1,0 +1,42 @@
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+
+public static class SaveLoad 
+{
+	const string SAVE_FILE_NAME = "/game.dat";
+	const string DAILY_FILE_NAME = "/daily.dat";
+	
+	public static bool SaveExists
+	{
+		get { return File.Exists(Application.persistentDataPath + SAVE_FILE_NAME); }
+	}
+	
+	public static void Save(GameData savedGame, bool isDailyChallenge)
+	{
+		BinaryFormatter bf = new BinaryFormatter();
+		FileStream file = File.Create (Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME));
+		bf.Serialize (file, savedGame);
+		file.Close();
+	}
+
+	public static void Delete(bool isDailyChallenge)
+	{
+		File.Delete(Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME));
+	}
+	
+	public static GameData Load(bool isDailyChallenge)
+	{
+		if (File.Exists(Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME)))
+		{
+			BinaryFormatter bf = new BinaryFormatter();
+			FileStream file = File.Open(Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME), FileMode.Open);
+			GameData savedGame = (GameData)bf.Deserialize(file);
+			file.Close();
+			return savedGame;
+		}
+
+		return null;
+	}
+
+}

@@ -1,0 +1,12 @@
+public enum ScreenType
+{
+    MainMenu,
+    GameLevel,
+    Roulette,
+    Battle,
+    EndLevel,
+    Shop,
+    Credits,
+    DailyChallenge,
+    Ad
+}

@@ -1,0 +1,7 @@
+public enum SoundType
+{
+    UI,
+    SFX,
+    Ambient,
+    Music
+}

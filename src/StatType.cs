@@ -1,0 +1,12 @@
+public enum StatType
+{
+    MaxHealth,
+    Damage,
+    Defence,
+    CritChance,
+    CritMultiplier,
+    Evasion,
+    Accuracy,
+    Luck,
+    Capacity
+}

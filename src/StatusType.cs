@@ -1,0 +1,9 @@
+public enum StatusType
+{
+    NeedRest,
+    Tired,
+    Stunned,
+    Bleeding,
+    BadVision,
+    Blessed
+}

@@ -1,0 +1,6 @@
+public enum TargetType
+{
+    Head,
+    Body,
+    Legs
+}
