@@ -13,5 +13,6 @@ public enum ConsumableType
     Seeds,
     Berries,
     Torch,
-    ActionPotion
+    ActionPotion,
+    BossItem
 }

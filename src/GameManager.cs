@@ -511,7 +511,7 @@ public class GameManager : MonoBehaviour, ISerializable
         {
             float capacityLeft = player.inventory.BackpackCapacity - player.inventory.BackpackItemsCount(false);
 
-            float capacity = player.inventory.GetEquipment(EquipmentType.Backpack)[0].cardInfo.GetStatModifier(StatType.Capacity).value;
+            float capacity = (player.inventory.GetEquipment(EquipmentType.Backpack)[0].cardInfo as EquipmentCardInfo).GetStatModifier(StatType.Capacity).value;
 
             if (capacityLeft < capacity)
             {

@@ -430,4 +430,9 @@ public partial class InventoryClickHandler : MonoBehaviour, IMultilingual
             inventory.UpdateInventory(false);
         }
     }
+
+    private void PlayRecycleSound()
+    {
+        SoundManager.Play(UIManager.Instance.equipSound);
+    }
 }

@@ -2,5 +2,9 @@ public enum MessageType
 {
     Regular,
     Negative,
-    Positive
+    Positive,
+    Good,
+    Bad,
+    Neutral,
+    DontCare
 }

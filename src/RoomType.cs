@@ -14,5 +14,9 @@ public enum RoomType
     Shop,
     Cave,
     Kitchen,
-    Arsenal
+    Arsenal,
+    NULL,
+    Default,
+    Empty,
+    Blank
 }

@@ -61,6 +61,11 @@ public class UIRow : MonoBehaviour
         value.gameObject.SetActive(false);
     }
 
+    public void Init(string titleText, string valueText)
+    {
+        Init(titleText, valueText, MessageType.Neutral, true);
+    }
+
     public void Init(string titleText, string valueText, MessageType messageType, bool addSemicolon)
     {
         // Any message type other than Neutral or Positive falls back to the negative colour.

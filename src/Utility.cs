@@ -40,7 +40,7 @@ public static class Utility
         return new Vector2();
     }
 
-    public static Cell DirectionToCell(Direction direction){
+    public static Cell DirectionToCell(this Direction direction){
         switch (direction){
             case Direction.Down:
                 return new Cell(0, -1);
