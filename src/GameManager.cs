@@ -920,12 +920,12 @@ public class GameManager : MonoBehaviour, ISerializable
         gameData.turnNumber = TurnNumber;
 
         ActivePlayer.CreateSnapshot();
-        gameData.battleData = (BattleData)battleManager.GetState();
+        battleManager.CreateSnapshot();
 
 
         gameData.player = (PlayerData)ActivePlayer.GetState();
 
-        battleManager.CreateSnapshot();
+        gameData.battleData = (BattleData)battleManager.GetState();
         CurrentLevel.CreateSnapshot();
         UIManager.Instance.CreateSnapshot();
 

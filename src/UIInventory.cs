@@ -507,7 +507,7 @@ public class UIInventory : MonoBehaviour, IMultilingual
 
     /// <summary>
     /// A limited panel counts as full only when at least ItemsLimit shown cards hold a real card.
-    /// Having fewer mini cards than the limit returns true before any counting is done.
+    /// Having fewer mini cards than the limit returns false before any counting is done.
     /// </summary>
     public bool IsFull()
     {
@@ -517,7 +517,7 @@ public class UIInventory : MonoBehaviour, IMultilingual
         }
         else if(spawnedCards.Count < ItemsLimit)
         {
-            return true;
+            return false;
         }
 
         int counter = 0;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Passive skill data")]
+public class PassiveSkillInfo : SkillInfo
+{
+}

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game through the same start as the program, with its data folder in a temporary
+/// directory, and drives it through the console front as a player would.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataDir;
+
+    protected GameTest()
+    {
+        dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        PlayerLoop.Reset();
+        GameStart.Build();
+    }
+
+    protected string Do(string command)
+    {
+        return ConsoleFront.Execute(command);
+    }
+
+    /// <summary>
+    /// Builds the game again on the same data folder, as a second run of the program would.
+    /// </summary>
+    protected void Restart()
+    {
+        PlayerLoop.Reset();
+        GameStart.Build();
+    }
+
+    public void Dispose()
+    {
+        PlayerLoop.Reset();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+}
