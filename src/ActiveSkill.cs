@@ -96,7 +96,7 @@ public class ActiveSkill
 
         GameManager.Instance.DelayFunction(() =>
         {
-            if (!success)
+            if (!success && SkillType != SkillType.Attack)
                 target.characterVisuals.ShowMessage(LanguageManager.Instance.GetTextValue("FAIL"));
             SoundManager.PlayOneShot(executor.audioSource, !success ? info.failSound : isCrit ? ((AttackSkillInfo)info).critSound : info.successSound);
             UIManager.Instance.WriteConsole(ConsoleType.Battle, new ConsoleMessage(

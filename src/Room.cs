@@ -340,9 +340,9 @@ public class Room : MonoBehaviour, ISerializable
 		set
 		{
 			isPlaceholder = value;
-            // Placeholders take clicks through the collider, and rooms that are not placeholders
-            // do not.
-            boxCollider.enabled = isPlaceholder;
+            // Placeholders take no clicks through the collider, and rooms that are not
+            // placeholders do.
+            boxCollider.enabled = !isPlaceholder;
 		}
 	}
 
@@ -384,13 +384,13 @@ public class Room : MonoBehaviour, ISerializable
 
 	void Start()
 	{
-		// If a neighbour holds the player, only that neighbour's unknown animation is switched on,
-		// and this room's own check below is skipped.
+		// If a neighbour holds the player, this room's unknown animation is switched on, and the
+		// check below is skipped.
 		foreach (Room connected in GetConnectedRooms(true))
 		{
 			if (connected.HasPlayer)
 			{
-				connected.ToggleUnknownAnimation(true);
+				ToggleUnknownAnimation(true);
 				return;
 			}
 		}

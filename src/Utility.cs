@@ -7,20 +7,20 @@ using System;
 public static class Utility
 {
     /// <summary>
-    /// Picks the dominant axis; a tie goes to y. Here a positive x maps to Up and a positive y to
-    /// Right, e.g. (3, -1) gives Up and (1, 1) gives Right.
+    /// Picks the dominant axis; a tie goes to y. A positive x maps to Right and a positive y to
+    /// Up, e.g. (3, -1) gives Right and (1, 1) gives Up.
     /// </summary>
     public static Direction ToDirection(this Cell target){
         if (Mathf.Abs(target.x) > Mathf.Abs(target.y)){
             if (target.x > 0)
-                return Direction.Up;
-            else
-                return Direction.Down;
-        } else {
-            if (target.y > 0)
                 return Direction.Right;
             else
                 return Direction.Left;
+        } else {
+            if (target.y > 0)
+                return Direction.Up;
+            else
+                return Direction.Down;
         }
     }
 

@@ -126,7 +126,7 @@ namespace UnityEngine
         {
             Selectable selectable = go.GetComponent<Selectable>();
             if (selectable != null)
-                return selectable.IsInteractable();
+                return selectable.enabled && selectable.IsInteractable();
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 CanvasGroup group = t.GetComponent<CanvasGroup>();
@@ -140,7 +140,7 @@ namespace UnityEngine
 
         static string Label(GameObject control)
         {
-            return string.Join(" / ", control.GetComponentsInChildren<Text>().Select(t => OneLine(t.text)).Where(t => t.Length > 0));
+            return string.Join(" / ", control.GetComponentsInChildren<Text>().Where(t => t.enabled).Select(t => OneLine(t.text)).Where(t => t.Length > 0));
         }
 
         static List<GameObject> WorldObjects()

@@ -72,6 +72,9 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // Every object already carries a RectTransform.
+            if (typeof(Transform).IsAssignableFrom(type))
+                return m_Transform;
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
                     if (needed != null && !needed.IsAbstract && GetComponent(needed) == null)

@@ -187,6 +187,7 @@ namespace UnityEngine
             Input.Reset();
             QuitRequested = false;
             Application.lastOpenedURL = null;
+            Screen.SetResolution(1920, 1080, true);
             Debug.errors.Clear();
             ConsoleFront.Reset();
         }
