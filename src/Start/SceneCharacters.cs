@@ -9,9 +9,11 @@ public static class SceneCharacters
 {
     public static void Build()
     {
+        AttackSkillInfo attack = Active<AttackSkillInfo>(SkillType.Attack, 0.5f, 0.5f, true, Level(0, 100));
+        attack.critSound = GameStart.Sound("Attack crit", SoundType.SFX);
         Scene.Set(GameStart.Spawner, "skills", new List<SkillInfo>
         {
-            Active<AttackSkillInfo>(SkillType.Attack, 0.5f, 0.5f, true, Level(0, 100)),
+            attack,
             Active<ActiveSkillInfo>(SkillType.Retreat, 0.5f, 0.5f, false, Level(1, 70, 2), Level(1, 90, 2)),
             Active<ActiveSkillInfo>(SkillType.Switch, 0.5f, 0.5f, false, Level(1, 80, 3)),
             Active<ActiveSkillInfo>(SkillType.Roar, 0.6f, 0.8f, false, Level(2, 60, 3), Level(2, 80, 3)),
@@ -47,6 +49,7 @@ public static class SceneCharacters
 
         Player player = CharacterPrefab<Player>("Player", 50, 6, 1, 10, 1.5f, 10, 85, SkillType.Attack, SkillType.Retreat);
         Scene.Set(player, "luck", 10f);
+        player.miningSound = GameStart.Sound("Mining", SoundType.SFX);
         Scene.Set(player, "levels", new PlayerLevel[]
         {
             NewPlayerLevel(0),
@@ -92,6 +95,7 @@ public static class SceneCharacters
 
         character.characterVisuals = visuals;
         character.audioSource = character.gameObject.AddComponent<AudioSource>();
+        character.bleedSound = GameStart.Sound("Bleed", SoundType.SFX);
         Scene.Set(character, "nameLanguageKey", "CHARACTER_" + name.ToUpper());
         Scene.Set(character, "maxHealth", maxHealth);
         Scene.Set(character, "damage", damage);
@@ -150,6 +154,8 @@ public static class SceneCharacters
         Scene.Set(info, "waitTime", waitTime);
         info.isAffectedByEvasion = isAffectedByEvasion;
         info.isAffectedByWeaponAccuracy = isAffectedByEvasion;
+        info.successSound = GameStart.Sound(type + " success", SoundType.SFX);
+        info.failSound = GameStart.Sound(type + " fail", SoundType.SFX);
         return info;
     }
 
