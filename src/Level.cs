@@ -98,6 +98,9 @@ public class Level : ISerializable
         Room room = Object.Instantiate(PrefabManager.Instance.GetPrefab(type).gameObject).GetComponent<Room>();
         room.IsPlaceholder = true;
         room.GenerateInterior(levelNumber, specialItems, generateEnemy, generateItems);
+        // Its items and enemy are for show: they take no clicks either.
+        foreach (Collider2D content in room.GetComponentsInChildren<Collider2D>(true))
+            content.enabled = false;
         room.IsVisible = true;
         return room;
     }

@@ -28,7 +28,7 @@ public class Room : MonoBehaviour, ISerializable
 		}
 
 		// Any existing character and items are destroyed before the saved ones are built, so
-		// restoring twice does not duplicate objects.
+		// restoring twice does not duplicate objects, and the light they gave goes with them.
 		if (roomCharacter != null)
 		{
 			Destroy(roomCharacter.gameObject);
@@ -47,6 +47,7 @@ public class Room : MonoBehaviour, ISerializable
 				Destroy(itemLocation.item.gameObject);
 			}
 			itemLocations.Clear();
+			lightLevel = 0;
 		}
 
 		foreach (ItemData itemData in data.items)

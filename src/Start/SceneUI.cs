@@ -35,9 +35,10 @@ public static class SceneUI
         prefabManager.battleItemPrefab = Fill(Popup<BattleItemPopup>("BattleItem", false, Scene.Prefabs.transform)).gameObject;
 
         SelectTargetPopup targetPopup = Popup<SelectTargetPopup>("SelectTarget", false, Scene.Prefabs.transform);
-        Tgl(targetPopup, "HEAD", targetPopup.OnSelectHead, null, "headToggle");
-        Tgl(targetPopup, "BODY", targetPopup.OnSelectTorso, null, "bodyToggle");
-        Tgl(targetPopup, "LEGS", targetPopup.OnSelectLegs, null, "legsToggle");
+        ToggleGroup targets = targetPopup.gameObject.AddComponent<ToggleGroup>();
+        Tgl(targetPopup, "HEAD", targetPopup.OnSelectHead, null, "headToggle").group = targets;
+        Tgl(targetPopup, "BODY", targetPopup.OnSelectTorso, null, "bodyToggle").group = targets;
+        Tgl(targetPopup, "LEGS", targetPopup.OnSelectLegs, null, "legsToggle").group = targets;
         prefabManager.targetPopupPrefab = targetPopup.gameObject;
 
         VisualsText visualsText = Scene.Prefab<VisualsText>("VisualsText");
@@ -254,11 +255,9 @@ public static class SceneUI
         GameObject signupPage = Scene.Object("SignupPage", pages.transform);
         Toggle loginTab = Tab(daily, "LOGIN_TAB", "loginText", tabs.transform, loginPage);
         Toggle signupTab = Tab(daily, "SIGNUP_TAB", "signupText", tabs.transform, signupPage);
+        loginTab.group = signupTab.group = tabs.AddComponent<ToggleGroup>();
         loginTab.isOn = true;
         signupPage.SetActive(false);
-        // Only one tab is open at a time, as in a toggle group.
-        loginTab.onValueChanged.AddListener(isOn => signupTab.isOn = !isOn);
-        signupTab.onValueChanged.AddListener(isOn => loginTab.isOn = !isOn);
         InputBox(login, "LOGIN_NICKNAME", "loginNicknameInput", daily, "nicknameText", loginPage.transform);
         InputBox(login, "LOGIN_PASSWORD", "loginPasswordInput", daily, "passwordText", loginPage.transform);
         Scene.Set(login, "loginButton", Btn(daily, "LOGIN", login.OnLoginSubmit, "loginButtonText", null, loginPage.transform));
@@ -296,6 +295,14 @@ public static class SceneUI
         foreach (UIPopup popup in new UIPopup[] { inventory, stats, skills, gameMenu, settings, tutorial, dialog })
         {
             popup.transform.SetAsLastSibling();
+        }
+        // The screens over the level and the modal popups lie on a full-screen panel that takes the clicks.
+        foreach (Component cover in new Component[] { menu, roulette, endLevel, shop, credits, daily, ad, inventory, stats, skills, gameMenu, settings, dialog })
+        {
+            RectTransform background = Scene.Add<Image>("Background", cover.transform).rectTransform;
+            background.anchorMin = Vector2.zero;
+            background.anchorMax = Vector2.one;
+            background.SetAsFirstSibling();
         }
     }
 

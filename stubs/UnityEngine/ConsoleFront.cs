@@ -95,10 +95,8 @@ namespace UnityEngine
                         yield return t.gameObject;
         }
 
-        static bool IsUI(GameObject go)
+        static bool UnderCanvas(GameObject go)
         {
-            if (go.GetComponent<Graphic>() != null || go.GetComponent<Selectable>() != null || go.GetComponent<CanvasGroup>() != null)
-                return true;
             for (Transform t = go.transform; t != null; t = t.parent)
                 if (t.GetComponent<Canvas>() != null)
                     return true;
@@ -143,23 +141,46 @@ namespace UnityEngine
             return string.Join(" / ", control.GetComponentsInChildren<Text>().Where(t => t.enabled).Select(t => OneLine(t.text)).Where(t => t.Length > 0));
         }
 
-        static List<GameObject> WorldObjects()
+        // A full-screen raycast target of the UI: it takes the clicks from the world under it.
+        static bool IsBlocker(GameObject go)
         {
-            return ActiveObjects().Where(go => !IsUI(go) && go.GetComponents<Collider2D>().Any(c => c.enabled)).ToList();
+            Graphic graphic = go.GetComponent<Graphic>();
+            RectTransform rect = (RectTransform)go.transform;
+            return graphic != null && graphic.enabled && graphic.raycastTarget && rect.anchorMin == Vector2.zero && rect.anchorMax == Vector2.one && UnderCanvas(go);
         }
 
-        static string Describe(GameObject control)
+        // The world objects with a collider: those of the screen the topmost blocker covers with, or with no blocker those outside the UI.
+        static List<GameObject> WorldObjects()
+        {
+            List<GameObject> active = ActiveObjects().ToList();
+            GameObject blocker = active.LastOrDefault(IsBlocker);
+            return active.Where(go => !IsControl(go) && go.GetComponents<Collider2D>().Any(c => c.enabled)
+                && (blocker != null ? go.transform.IsChildOf(blocker.transform.parent) : !UnderCanvas(go))).ToList();
+        }
+
+        // The active controls by the names shown: NAME#1, NAME#2, … where several share a name.
+        static List<KeyValuePair<string, GameObject>> Controls()
+        {
+            List<GameObject> controls = ActiveObjects().Where(IsControl).ToList();
+            return controls.Select(go =>
+            {
+                List<GameObject> same = controls.FindAll(c => c.name == go.name);
+                return new KeyValuePair<string, GameObject>(same.Count < 2 ? go.name : go.name + "#" + (same.IndexOf(go) + 1), go);
+            }).ToList();
+        }
+
+        static string Describe(GameObject control, string name)
         {
             string disabled = Clickable(control) ? "" : " (disabled)";
             InputField input = control.GetComponent<InputField>();
             if (input != null)
-                return "[input] " + control.name + ": \"" + input.text + "\"" + disabled;
+                return "[input] " + name + ": \"" + input.text + "\"" + disabled;
             string label = Label(control);
             label = label.Length > 0 ? " \"" + label + "\"" : "";
             Toggle toggle = control.GetComponent<Toggle>();
             if (toggle != null)
-                return "[toggle] " + control.name + label + ": " + (toggle.isOn ? "on" : "off") + disabled;
-            return "[button] " + control.name + label + disabled;
+                return "[toggle] " + name + label + ": " + (toggle.isOn ? "on" : "off") + disabled;
+            return "[button] " + name + label + disabled;
         }
 
         static string Position(GameObject go)
@@ -172,11 +193,11 @@ namespace UnityEngine
         public static string Look()
         {
             List<string> texts = new List<string>(), controls = new List<string>();
+            foreach (KeyValuePair<string, GameObject> control in Controls())
+                controls.Add(Describe(control.Value, control.Key));
             foreach (GameObject go in ActiveObjects())
             {
-                if (IsControl(go))
-                    controls.Add(Describe(go));
-                else if (!IsInsideControl(go))
+                if (!IsInsideControl(go))
                 {
                     Text text = go.GetComponent<Text>();
                     TextMesh mesh = go.GetComponent<TextMesh>();
@@ -204,13 +225,13 @@ namespace UnityEngine
         #endregion
 
         #region Commands
-        // The first active control with that object name (or else that label), preferring one that can be clicked.
+        // The first active control with that shown or object name (or else that label), preferring one that can be clicked.
         static GameObject FindControl(string name, Func<GameObject, bool> kind)
         {
-            List<GameObject> controls = ActiveObjects().Where(go => IsControl(go) && kind(go)).ToList();
-            List<GameObject> matches = controls.Where(go => string.Equals(go.name, name, StringComparison.OrdinalIgnoreCase)).ToList();
+            List<KeyValuePair<string, GameObject>> controls = Controls().Where(c => kind(c.Value)).ToList();
+            List<GameObject> matches = controls.Where(c => string.Equals(c.Key, name, StringComparison.OrdinalIgnoreCase) || string.Equals(c.Value.name, name, StringComparison.OrdinalIgnoreCase)).Select(c => c.Value).ToList();
             if (matches.Count == 0)
-                matches = controls.Where(go => string.Equals(Label(go), name, StringComparison.OrdinalIgnoreCase)).ToList();
+                matches = controls.Select(c => c.Value).Where(go => string.Equals(Label(go), name, StringComparison.OrdinalIgnoreCase)).ToList();
             return matches.FirstOrDefault(Clickable) ?? matches.FirstOrDefault();
         }
 
@@ -220,8 +241,9 @@ namespace UnityEngine
                 return "Click what?";
             if (int.TryParse(target, out int number))
             {
-                if (number < 1 || number > numbered.Count || numbered[number - 1] == null || !numbered[number - 1].activeInHierarchy)
-                    numbered = WorldObjects();
+                List<GameObject> world = WorldObjects();
+                if (number < 1 || number > numbered.Count || !world.Contains(numbered[number - 1]))
+                    numbered = world;
                 if (number < 1 || number > numbered.Count)
                     return "No such world object: " + number;
                 Input.hoveredObject = numbered[number - 1];

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI (the engine is not on this machine): graphics, selectables and layout groups keep their state, nothing draws.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -8,8 +9,10 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private bool m_RaycastTarget = true;
 
         public Color color { get { return m_Color; } set { m_Color = value; } }
+        public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -87,21 +90,58 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private bool m_IsOn;
+        [SerializeField] private ToggleGroup m_Group;
 
-        // Setting it fires onValueChanged only on a change.
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null)
+                    m_Group.m_Toggles.Remove(this);
+                m_Group = value;
+                if (value != null)
+                {
+                    value.m_Toggles.Add(this);
+                    if (m_IsOn)
+                        value.NotifyToggleOn(this);
+                }
+            }
+        }
+
+        // Setting it fires onValueChanged only on a change; turning it on turns the rest of its group off,
+        // and the last one on stays on when the group allows no switch-off.
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
-                if (m_IsOn == value)
+                if (m_IsOn == value || !value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.m_Toggles.Exists(t => t != this && t.isOn))
                     return;
                 m_IsOn = value;
+                if (value && m_Group != null)
+                    m_Group.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
             }
         }
 
         public void SetIsOnWithoutNotify(bool value) { m_IsOn = value; }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] private bool m_AllowSwitchOff;
+        [SerializeField] internal List<Toggle> m_Toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
+
+        // Turns the group's other toggles off.
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in m_Toggles.ToArray())
+                if (other != toggle)
+                    other.isOn = false;
+        }
     }
 
     public class InputField : Selectable
