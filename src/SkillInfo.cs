@@ -25,9 +25,12 @@ public abstract class SkillInfo : ScriptableObject
         return "SKILL_LEVEL_DESCRIPTION_" + id.ToUpper() + "_" + level;
     }
 
+    /// <summary>
+    /// 0 past the last level, which has nothing left to learn.
+    /// </summary>
     public int SkillPointsNeeded(int level)
     {
-        return skillLevels[level - 1].pointsPrice;
+        return level > MaxLevel ? 0 : skillLevels[level - 1].pointsPrice;
     }
 
     /// <summary>

@@ -9,15 +9,15 @@ public static class SceneCharacters
 {
     public static void Build()
     {
-        AttackSkillInfo attack = Active<AttackSkillInfo>(SkillType.Attack, 0.5f, 0.5f, true, Level(0, 100));
+        AttackSkillInfo attack = Active<AttackSkillInfo>(SkillType.Attack, 0.4f, 0.2f, true, Level(0, 100));
         attack.critSound = GameStart.Sound("Attack crit", SoundType.SFX);
         Scene.Set(GameStart.Spawner, "skills", new List<SkillInfo>
         {
             attack,
-            Active<ActiveSkillInfo>(SkillType.Retreat, 0.5f, 0.5f, false, Level(1, 70, 2), Level(1, 90, 2)),
-            Active<ActiveSkillInfo>(SkillType.Switch, 0.5f, 0.5f, false, Level(1, 80, 3)),
-            Active<ActiveSkillInfo>(SkillType.Roar, 0.6f, 0.8f, false, Level(2, 60, 3), Level(2, 80, 3)),
-            Active<ActiveSkillInfo>(SkillType.Punch, 0.5f, 0.5f, true, Level(1, 70, 3)),
+            Active<ActiveSkillInfo>(SkillType.Retreat, 0.4f, 0.2f, false, Level(1, 70, 2), Level(1, 90, 2)),
+            Active<ActiveSkillInfo>(SkillType.Switch, 0.4f, 0.2f, false, Level(1, 80, 3)),
+            Active<ActiveSkillInfo>(SkillType.Roar, 0.4f, 0.5f, false, Level(2, 60, 3), Level(2, 80, 3)),
+            Active<ActiveSkillInfo>(SkillType.Punch, 0.4f, 0.2f, true, Level(1, 70, 3)),
             Skill<PassiveSkillInfo>(SkillType.Mine, false, Level(1), Level(1)),
             Skill<PassiveSkillInfo>(SkillType.Lightweight, false, Level(1, 0, 0, Mod(StatType.Capacity, 2))),
             Skill<PassiveSkillInfo>(SkillType.Fast, true, Level(1, 0, 0, Mod(StatType.Evasion, 5))),
@@ -36,7 +36,7 @@ public static class SceneCharacters
 
         StatusInfo bleeding = Status(StatusType.Bleeding, true, 5);
         bleeding.damagePerTurn = 2;
-        bleeding.battlePerformDelay = 0.6f;
+        bleeding.battlePerformDelay = 0.3f;
         Scene.Set(GameStart.Spawner, "statuses", new List<StatusInfo>
         {
             Status(StatusType.NeedRest, true, 0, Mod(StatType.Damage, 0.8f, true), Mod(StatType.Accuracy, -15)),

@@ -537,6 +537,8 @@ public static class SceneUI
         Scene.Set(inventory, "inventoryClickHandler", handler);
         Scene.Set(inventory, "stackItems", stackItems);
         Scene.Set(inventory, "emptySlotSprites", emptySlotSprites);
+        // A serialized filter is never null in the engine: it holds the default values until set.
+        Scene.Set(inventory, "filter", new InventoryFilter(CardType.Room));
         inventory.pairedInventories = new UIInventory[0];
         Scene.Set(owner, field, inventory);
         return Fill(inventory);
