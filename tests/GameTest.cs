@@ -19,12 +19,23 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         PlayerLoop.Reset();
+        UnityEngine.Random.InitState(1);
         GameStart.Build();
     }
 
     protected string Do(string command)
     {
         return ConsoleFront.Execute(command);
+    }
+
+    /// <summary>
+    /// Clicks a world object with the mouse, as the front's numbered click does, and returns the screen.
+    /// </summary>
+    protected string Click(GameObject target)
+    {
+        Input.hoveredObject = target;
+        Input.PressMouseButton();
+        return Do("wait 1.5");
     }
 
     /// <summary>
