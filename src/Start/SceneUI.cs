@@ -171,6 +171,12 @@ public static class SceneUI
         Scene.Set(game, "playerStatsPopup", stats);
         Scene.Set(game, "inventoryPopup", inventory);
         Scene.Set(game, "gameMenuPopup", gameMenu);
+        foreach (string bar in new[] { "healthImage", "hungerImage", "xpBarImage" })
+        {
+            Image image = Scene.Add<Image>(bar, game.transform);
+            image.type = Image.Type.Filled;
+            Scene.Set(game, bar, image);
+        }
         Captioned(game, "floorText", "FLOOR", game.transform);
         Captioned(game, "turnText", "TURN", game.transform);
         Captioned(game, "playerLevelText", "LEVEL", game.transform);

@@ -204,6 +204,9 @@ namespace UnityEngine
                     string shown = OneLine(text != null && text.enabled ? text.text : mesh != null ? mesh.text : "");
                     if (shown.Length > 0)
                         texts.Add(shown);
+                    Image bar = go.GetComponent<Image>();
+                    if (bar != null && bar.enabled && bar.type == Image.Type.Filled)
+                        texts.Add(go.name + ": " + Mathf.RoundToInt(bar.fillAmount * 100) + "%");
                 }
             }
             numbered = WorldObjects();

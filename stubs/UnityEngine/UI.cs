@@ -35,6 +35,9 @@ namespace UnityEngine.UI
         [SerializeField] private float m_FillAmount = 1f;
         [SerializeField] private bool m_FillCenter = true;
 
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Type type;
+
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
         public bool fillCenter { get { return m_FillCenter; } set { m_FillCenter = value; } }
