@@ -39,6 +39,7 @@ public class BattleManager : MonoBehaviour, ISerializable
 
         player.characterVisuals.ToggleVisuals(true);
         enemy.characterVisuals.ToggleVisuals(true);
+        player.LocationRoom.ToggleActionBar(false);
         player.characterVisuals.UpdateHealthBar();
         enemy.characterVisuals.UpdateHealthBar();
         enemy.characterVisuals.SetTarget(player.Target);
@@ -147,6 +148,7 @@ public class BattleManager : MonoBehaviour, ISerializable
         {
             player.characterVisuals.ToggleVisuals(false);
             enemy.characterVisuals.ToggleVisuals(false);
+            player.LocationRoom.ToggleActionBar(true);
             UIManager.Instance.SetScreen(ScreenType.GameLevel);
         }
 

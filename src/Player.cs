@@ -52,6 +52,8 @@ public class Player : Character
     {
         if (card != null && card.cardInfo.Type == CardType.Equipment)
             TutorialManager.Instance.OnTutorialEvent(TutorialEvent.EquipmentFound);
+        if (LocationRoom != null)
+            LocationRoom.UpdateUI();
     }
 
     #region Player stats

@@ -94,6 +94,9 @@ public static class SceneUI
         Btn(settings, "SWITCH_SCREEN", settings.OnSwitchScreen, "switchScreenText", "switchScreenButton");
         Scene.Set(settings, "audioMixer", new UnityEngine.Audio.AudioMixer("Mixer"));
         Close(Fill(settings));
+        // The mixer starts as the stored settings say, not only once the popup is opened.
+        settings.OnSwitchSound(Settings.SoundEnabled);
+        settings.OnSwitchMusic(Settings.MusicEnabled);
 
         GameMenuPopup gameMenu = Popup<GameMenuPopup>("GameMenu", true);
         Btn(gameMenu, "CONTINUE", () => gameMenu.Hide(), "continueButtonText");
@@ -131,7 +134,7 @@ public static class SceneUI
         Scene.Set(GameStart.TutorialManager, "tutorialPopup", Fill(tutorial));
         Scene.Set(GameStart.TutorialManager, "slides", new List<TutorialSlide>
         {
-            Slide(TutorialEvent.MoveBetweenRooms, "TUTORIAL_ROULETTE", false, TutorialEvent.RouletteRoll),
+            Slide(TutorialEvent.MoveBetweenRooms, "TUTORIAL_ROULETTE", false, TutorialEvent.RouletteRoll, 2),
             Slide(TutorialEvent.LootItem, "TUTORIAL_LOOT", true, TutorialEvent.None),
             Slide(TutorialEvent.ItemEquipped, "TUTORIAL_EQUIPPED", false, TutorialEvent.CharacterInfoOpened),
             Slide(TutorialEvent.None, "TUTORIAL_STATS", true, TutorialEvent.None),
@@ -471,13 +474,14 @@ public static class SceneUI
         return mark.gameObject;
     }
 
-    static TutorialSlide Slide(TutorialEvent showEvent, string key, bool hasNoExit, TutorialEvent actionEvent)
+    static TutorialSlide Slide(TutorialEvent showEvent, string key, bool hasNoExit, TutorialEvent actionEvent, int actionsNumber = 1)
     {
         TutorialSlide slide = new TutorialSlide();
         Scene.Set(slide, "showEvent", showEvent);
         Scene.Set(slide, "textLanguageKey", key);
         Scene.Set(slide, "hasNoExit", hasNoExit);
         Scene.Set(slide, "actionEvent", actionEvent);
+        Scene.Set(slide, "actionsNumberToComplete", actionsNumber);
         return slide;
     }
     #endregion

@@ -127,9 +127,11 @@ namespace UnityEngine
 
         public static bool QuitRequested;
 
-        // Behaviours in creation order (destroyed ones are dropped each frame).
+        // Behaviours in the order they were last enabled, created ones not yet enabled in creation order (destroyed ones are dropped each frame).
         internal static readonly List<Component> live = new List<Component>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
+        // Behaviours enabled since the current Update or LateUpdate pass began: they run from the next pass.
+        static readonly HashSet<Component> enabledInPass = new HashSet<Component>();
 
         public static void Frame()
         {
@@ -179,6 +181,7 @@ namespace UnityEngine
                 }
             GameObject.roots.Clear();
             live.Clear();
+            enabledInPass.Clear();
             destroyQueue.Clear();
             Coroutine.running.Clear();
             Time.timeD = Time.unscaledTimeD = 0;
@@ -196,8 +199,9 @@ namespace UnityEngine
 
         static void CallAll(string message)
         {
+            enabledInPass.Clear();
             foreach (Component c in live.ToArray())
-                if (c.started && Runs(c))
+                if (c.started && Runs(c) && !enabledInPass.Contains(c))
                     Call(c, message);
         }
 
@@ -212,6 +216,12 @@ namespace UnityEngine
             if (!c.enableCalled && Runs(c))
             {
                 c.enableCalled = true;
+                // As in the engine, an enabled behaviour joins the end of the update order (a popup after the screen it opens over).
+                if (live.Remove(c))
+                {
+                    live.Add(c);
+                    enabledInPass.Add(c);
+                }
                 Send(c, "OnEnable");
             }
         }
