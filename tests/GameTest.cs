@@ -49,7 +49,9 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        string[] errors = Debug.errors.ToArray();
         PlayerLoop.Reset();
+        Assert.Empty(errors);
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }
 }

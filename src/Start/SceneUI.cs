@@ -108,6 +108,12 @@ public static class SceneUI
         InventoryClickHandler inventoryActions = Handler(inventory.transform, InventoryActionType.Inventory);
         UIInventory equipment = Inventory(inventory, "playerEquipmentInventory", inventoryActions);
         Scene.Set(equipment, "showEquippedItems", true);
+        // The equipment slots have no empty-inventory, money or count lines of their own.
+        foreach (string line in new[] { "emptyInventoryText", "moneyText", "itemsNumberText" })
+        {
+            UnityEngine.Object.DestroyImmediate(Scene.Get<Text>(equipment, line).gameObject);
+            Scene.Set(equipment, line, null);
+        }
         UIInventory cards = Inventory(inventory, "playerInventory", inventoryActions);
         Pair(equipment, cards);
         Btn(inventory, "ALL", () => cards.UpdateInventory(-1), "filterAllText");

@@ -158,10 +158,14 @@ namespace UnityEngine
                 && (blocker != null ? go.transform.IsChildOf(blocker.transform.parent) : !UnderCanvas(go))).ToList();
         }
 
-        // The active controls by the names shown: NAME#1, NAME#2, … where several share a name.
+        // The active controls by the names shown: NAME#1, NAME#2, … where several share a name. Those
+        // drawn before the topmost blocker, outside the screen it belongs to, lie under it.
         static List<KeyValuePair<string, GameObject>> Controls()
         {
-            List<GameObject> controls = ActiveObjects().Where(IsControl).ToList();
+            List<GameObject> active = ActiveObjects().ToList();
+            GameObject blocker = active.LastOrDefault(IsBlocker);
+            int cover = blocker == null ? -1 : active.IndexOf(blocker);
+            List<GameObject> controls = active.Where((go, i) => IsControl(go) && (i > cover || go.transform.IsChildOf(blocker.transform.parent))).ToList();
             return controls.Select(go =>
             {
                 List<GameObject> same = controls.FindAll(c => c.name == go.name);
