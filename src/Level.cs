@@ -129,11 +129,11 @@ public class Level : ISerializable
     }
 
     /// <summary>
-    /// Builds the room anew with its own type.
+    /// Builds the room anew with its own type; an unknown room gets a type from the floor's chances.
     /// </summary>
     public Room ReplaceRoom(Room room, Item[] specialItems = null, bool reveal = false, bool generateEnemy = true, bool generateItems = true, bool animate = false, bool isStartRoom = false, bool isExitRoom = false)
     {
-        return ReplaceRoom(room.Type, room.location, specialItems, reveal, generateEnemy, generateItems, animate, isStartRoom, isExitRoom);
+        return ReplaceRoom(room.Type == RoomType.Unknown ? Utility.RandomRoom(Description.baseRoomProbabilities) : room.Type, room.location, specialItems, reveal, generateEnemy, generateItems, animate, isStartRoom, isExitRoom);
     }
 
     /// <summary>

@@ -468,9 +468,9 @@ public class LevelGenerator : MonoBehaviour
                         {
                             foreach (var y in x.levelStructInfo.structVariations[placement.variationIndex].rooms)
                             {
-                                // Only the Empty rooms of a non-inline struct are closed to later
+                                // Only the Unknown rooms of a non-inline struct are closed to later
                                 // inline structs.
-                                if (y.type == RoomType.Empty)
+                                if (y.type == RoomType.Unknown)
                                 {
                                     var xTemp = x.levelStructInfo.structVariations[placement.variationIndex];
                                     inlineStructNotAlignedLocations.Add(xTemp.InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
@@ -615,13 +615,13 @@ public class LevelGenerator : MonoBehaviour
             }
         }
 
-        // Only path or struct cells that are still Empty and are not closed to inline structs can
+        // Only path or struct cells that are still Unknown and are not closed to inline structs can
         // become caves or themed rooms.
         List<Cell> potentialBigRoomsCells = new List<Cell>();
 
         foreach (var x in mainPath.cells)
         {
-            if (level.GetRoom(x).Type == RoomType.Empty && !inlineStructNotAlignedLocations.Contains(x))
+            if (level.GetRoom(x).Type == RoomType.Unknown && !inlineStructNotAlignedLocations.Contains(x))
             {
                 potentialBigRoomsCells.Add(x);
             }
@@ -630,7 +630,7 @@ public class LevelGenerator : MonoBehaviour
         {
             foreach (var x in additionalMainPath.cells)
             {
-                if (level.GetRoom(x).Type == RoomType.Empty && !inlineStructNotAlignedLocations.Contains(x))
+                if (level.GetRoom(x).Type == RoomType.Unknown && !inlineStructNotAlignedLocations.Contains(x))
                 {
                     potentialBigRoomsCells.Add(x);
                 }
@@ -640,7 +640,7 @@ public class LevelGenerator : MonoBehaviour
         {
             foreach (var y in x.cells)
             {
-                if (level.GetRoom(y).Type == RoomType.Empty && !inlineStructNotAlignedLocations.Contains(y))
+                if (level.GetRoom(y).Type == RoomType.Unknown && !inlineStructNotAlignedLocations.Contains(y))
                 {
                     potentialBigRoomsCells.Add(y);
                 }
@@ -648,7 +648,7 @@ public class LevelGenerator : MonoBehaviour
         }
         foreach (var x in fittedStructLocations)
         {
-            if (level.GetRoom(x).Type == RoomType.Empty && !inlineStructNotAlignedLocations.Contains(x))
+            if (level.GetRoom(x).Type == RoomType.Unknown && !inlineStructNotAlignedLocations.Contains(x))
             {
                 potentialBigRoomsCells.Add(x);
             }

@@ -3,7 +3,7 @@ using SmartLocalization;
 
 /// <summary>
 /// A roar that, on success, pushes the target back into the room behind it; level 2 can also push
-/// into a blank room by replacing it first.
+/// into an unknown room by replacing it first.
 /// </summary>
 public class RoarSkill : ActiveSkill
 {
@@ -71,9 +71,9 @@ public class RoarSkill : ActiveSkill
         // cell TryExecute checked.
         Room targetRoom = GameManager.Instance.CurrentLevel.GetRoom(target.LocationRoom.location + target.RoomOrientation.DirectionToCell());
 
-        // Only level 2 reaches a blank room here, because TryExecute refuses blank rooms at level
+        // Only level 2 reaches an unknown room here, because TryExecute refuses unknown rooms at level
         // 1; the returned room replaces the reference so the move goes to the new room.
-        if (skillLevel == 2 && targetRoom.Type == RoomType.Blank)
+        if (skillLevel == 2 && targetRoom.Type == RoomType.Unknown)
         {
             targetRoom = 
                 GameManager.Instance.CurrentLevel.ReplaceRoom
@@ -127,7 +127,7 @@ public class RoarSkill : ActiveSkill
 
             Room targetRoom = GameManager.Instance.CurrentLevel.GetRoom(target.LocationRoom.location + target.RoomOrientation.DirectionToCell());
 
-            if (targetRoom.Type == RoomType.Blank && skillLevel == 1)
+            if (targetRoom.Type == RoomType.Unknown && skillLevel == 1)
             {
                 errorMessage = LanguageManager.Instance.GetTextValue("SKILL_CAPTION_TARGET_ROOM_IS_UNKNOWN");
                 return false;

@@ -16,7 +16,5 @@ public enum RoomType
     Kitchen,
     Arsenal,
     NULL,
-    Default,
-    Empty,
-    Blank
+    Default
 }

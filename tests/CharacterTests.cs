@@ -138,8 +138,16 @@ public class CharacterTests : GameTest
     {
         SetChance(SkillType.Roar, 100);
         Enemy bandit = FightNextTo(Bandit, SkillType.Roar);
-        Room behind = GameManager.Instance.CurrentLevel.GetRoom(bandit.LocationRoom.location + bandit.RoomOrientation.DirectionToCell());
+        Cell behindCell = bandit.LocationRoom.location + bandit.RoomOrientation.DirectionToCell();
+        Room enemyRoom = bandit.LocationRoom;
+        Assert.Equal(RoomType.Unknown, GameManager.Instance.CurrentLevel.GetRoom(behindCell).Type);
 
+        // At level 1 an unknown room behind the enemy refuses the roar.
+        string refused = Do("click Roar");
+        Assert.Contains("The room behind the enemy is unknown.", refused);
+        Assert.Same(enemyRoom, bandit.LocationRoom);
+
+        Room behind = GameManager.Instance.CurrentLevel.ReplaceRoom(RoomType.Corridor, behindCell, null, true, false, false);
         string screen = Do("click Roar");
 
         Assert.Same(behind, bandit.LocationRoom);
