@@ -45,7 +45,8 @@ public class BattleManager : MonoBehaviour, ISerializable
         enemy.characterVisuals.SetTarget(player.Target);
 
         UIManager.Instance.ClearConsole(ConsoleType.Battle);
-        UIManager.Instance.SetScreen(ScreenType.Battle);
+        // At the end of the frame, so a game continued in an enemy's room opens on the battle, not the level.
+        GameManager.Instance.DelayFunction(() => UIManager.Instance.SetScreen(ScreenType.Battle));
         ToggleControls(true);
     }
 

@@ -125,12 +125,23 @@ public class UIManager : MonoBehaviour, ISerializable
                 screen.Hide(isFading);
             }
         }
+        // The roulette wheel unlocks when it is enabled, which must come before the screen generates it,
+        // also when the screen is still fading out from the last roll.
+        if (type == ScreenType.Roulette)
+        {
+            GetScreen(type).gameObject.SetActive(false);
+            GetScreen(type).gameObject.SetActive(true);
+        }
         GetScreen(type).Show(isFading);
     }
 
     public void UpdateScreen()
     {
-        UpdateScreen(CurrentScreen);
+        // Moving onto the last floor happens under the end-level screen, which has no next floor to show then.
+        if (CurrentScreen != ScreenType.EndLevel || GameManager.Instance.NextLevelDescription != null)
+        {
+            UpdateScreen(CurrentScreen);
+        }
     }
 
     public void UpdateScreen(ScreenType type)

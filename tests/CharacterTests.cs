@@ -62,6 +62,20 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
+    public void ARunQuitInBattleContinuesOnTheBattleScreen()
+    {
+        FightNextTo(Bandit);
+        Do("quit");
+        Restart();
+
+        string screen = Do("click CONTINUE");
+
+        Assert.True(GameManager.Instance.IsInBattle);
+        Assert.Contains("[button] Attack \"Attack\"", screen);
+        Assert.Contains("Bandit: 30 / 30", screen);
+    }
+
+    [Fact]
     public void FightLostShowsGameOverWithScoreAndTryAgainStartsANewGame()
     {
         Enemy cultist = FightNextTo(Cultist);
@@ -113,7 +127,7 @@ public class CharacterTests : GameTest
 
         string screen = Do("click Switch");
 
-        Assert.Contains("You swaps places with Bandit.", screen);
+        Assert.Contains("Hero swaps places with Bandit.", screen);
         Assert.Equal(banditSide, Player.RoomOrientation);
         Assert.Equal(playerSide, bandit.RoomOrientation);
     }
@@ -126,7 +140,7 @@ public class CharacterTests : GameTest
 
         string screen = Do("click Punch");
 
-        Assert.Contains("You punches Bandit.", screen);
+        Assert.Contains("Hero punches Bandit.", screen);
         Assert.DoesNotContain("Bandit misses", screen);
         Assert.DoesNotContain("Bandit fails", screen);
         Assert.False(bandit.HasStatus(StatusType.Stunned));
@@ -261,7 +275,7 @@ public class CharacterTests : GameTest
 
         string screen = Do("click Attack");
 
-        Assert.Contains("You misses Bandit.", screen);
+        Assert.Contains("Hero misses Bandit.", screen);
         Assert.Contains("Miss", screen);
         Assert.Equal(30f, bandit.Health);
     }
@@ -325,7 +339,7 @@ public class CharacterTests : GameTest
         Do("click Attack");
         string screen = Do("wait 1.5");
 
-        Assert.Matches("Cultist misses You.*Cultist misses You", screen);
+        Assert.Matches("Cultist misses Hero.*Cultist misses Hero", screen);
         Assert.Contains("[button] Attack \"Attack\"\n", screen);
         Assert.False(Player.HasStatus(StatusType.Stunned));
     }

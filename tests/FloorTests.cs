@@ -131,6 +131,16 @@ public class FloorTests : GameTest
         Assert.Contains(Lang("CONSOLE_MESSAGE_ROOM_REVEALED", Lang(type.ToString().ToUpper()), 5), screen);
         Assert.Contains("[button] WAIT", screen);
         Assert.Equal(5, Hero.Experience);
+
+        // The next roulette opens with no room picked again, and the wheel waits for a pick.
+        Floor.ReplaceRoom(RoomType.Corridor, cell, null, true, false, false);
+        Click(Floor.GetRoom(cell).gameObject);
+        Room next = Floor.GetRoom(cell).GetConnectedRooms().First(r => r != null && r.Type == RoomType.Unknown);
+        screen = Click(next.gameObject);
+        Assert.Contains(Lang("SELECT_ROOM"), screen);
+        Click(GameObject.Find("WHEEL"));
+        Assert.Equal(RoomType.Unknown, next.Type);
+        Assert.Contains("[button] ROOM_BAR", Do("wait 10"));
     }
 
     [Fact]
@@ -177,8 +187,13 @@ public class FloorTests : GameTest
     public void TheExitDoorOfTheLastFloorWinsAndDeletesTheSave()
     {
         Do("click PLAY");
-        while (Floor.Number < Game.MaxLevel)
+        while (Floor.Number < Game.MaxLevel - 1)
             Game.NextLevel();
+        // The last floor is reached through the end-level screen, which has no next floor to show.
+        WalkTo(Floor.GetRoom(Floor.exitCell));
+        Click(GameObject.Find("exit(Clone)"));
+        Assert.Contains("[button] WAIT", Do("click PROCEED"));
+        Assert.Equal(Game.MaxLevel, Floor.Number);
         WalkTo(Floor.GetRoom(Floor.exitCell));
         Assert.True(File.Exists(Path.Combine(dataDir, "game.dat")));
 

@@ -153,7 +153,7 @@ public class ItemTests : GameTest
         Assert.Contains("[button] ACTION2 \"Use\"", Do("click CARD#7"));
         string screen = Do("click ACTION2");
 
-        Assert.Contains("You used Healing potion.", screen);
+        Assert.Contains("Hero used Healing potion.", screen);
         Assert.Contains("healthImage: 70%", screen);
         Assert.Empty(Player.inventory.GetCards());
     }
@@ -185,7 +185,7 @@ public class ItemTests : GameTest
 
         string screen = Do("click CARD");
 
-        Assert.Contains("You used Healing potion.", screen);
+        Assert.Contains("Hero used Healing potion.", screen);
         Assert.True(Player.Health > 10);
         Assert.Empty(Player.inventory.GetCards());
     }
