@@ -136,9 +136,12 @@ namespace UnityEngine
 
         static string OneLine(string text) { return text.Replace("\r", "").Replace("\n", " | ").Trim(); }
 
+        // The control's texts, or else the name of the picture it shows.
         static string Label(GameObject control)
         {
-            return string.Join(" / ", control.GetComponentsInChildren<Text>().Where(t => t.enabled).Select(t => OneLine(t.text)).Where(t => t.Length > 0));
+            string label = string.Join(" / ", control.GetComponentsInChildren<Text>().Where(t => t.enabled).Select(t => OneLine(t.text)).Where(t => t.Length > 0));
+            Image picture = control.GetComponentsInChildren<Image>().FirstOrDefault(i => i.enabled && i.sprite != null);
+            return label.Length > 0 || picture == null ? label : "picture: " + picture.sprite.name;
         }
 
         // A full-screen raycast target of the UI: it takes the clicks from the world under it.
