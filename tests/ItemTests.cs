@@ -58,7 +58,7 @@ public class ItemTests : GameTest
 
         int gold = Player.inventory.Money;
         Assert.InRange(gold, 5, 20);
-        Assert.Contains("You found cards, <b>" + gold + " gold</b>", screen);
+        Assert.Contains("You found cards, " + gold + " gold", screen);
         Assert.Contains("You found " + gold + " gold.", screen);
         int cards = Player.inventory.InventoryItemsCount();
         Assert.InRange(cards, 1, 3);

@@ -58,6 +58,8 @@ public static class SceneCharacters
             NewPlayerLevel(100),
             NewPlayerLevel(180),
         });
+        // Clickable like every character, so the host's screen shows where the player stands.
+        player.gameObject.AddComponent<BoxCollider2D>();
         GameStart.PrefabManager.playerPrefab = player;
 
         Enemy cultist = EnemyPrefab("Cultist", AIType.Heal, 25, 4, 1, 5, 1.5f, 5, 80, 8, 8, SkillType.Attack);

@@ -70,10 +70,12 @@ public static class SceneUI
         prefabManager.roomActionsPrefab = actionsBar.gameObject;
 
         RoomBarUI roomBar = Scene.Prefab<RoomBarUI>("RoomBar");
-        Btn(roomBar, "ROOM_BAR", roomBar.OnClick, "roomLabelText", "button");
-        GameObject cardsQuantity = Scene.Object("cardsQuantityObject", roomBar.transform);
+        // The chance and the card count are read on the bar's button.
+        Transform barButton = Btn(roomBar, "ROOM_BAR", roomBar.OnClick, "roomLabelText", "button").transform;
+        GameObject cardsQuantity = Scene.Object("cardsQuantityObject", barButton);
         Scene.Set(roomBar, "cardsQuantityObject", cardsQuantity);
         Scene.Set(roomBar, "cardsQuantityText", Scene.Add<Text>("cardsQuantityText", cardsQuantity.transform));
+        Scene.Set(roomBar, "probabilityText", Scene.Add<Text>("probabilityText", barButton));
         Scene.Set(roomBar, "selectedSprite", new Sprite("Selected bar"));
         prefabManager.roomBarPrefab = Fill(roomBar).gameObject;
 

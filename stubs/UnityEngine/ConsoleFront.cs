@@ -134,7 +134,8 @@ namespace UnityEngine
             return true;
         }
 
-        static string OneLine(string text) { return text.Replace("\r", "").Replace("\n", " | ").Trim(); }
+        // Rich-text tags are drawn as styling, not shown as text.
+        static string OneLine(string text) { return System.Text.RegularExpressions.Regex.Replace(text, "</?(b|i|color|size)(=[^>]*)?>", "").Replace("\r", "").Replace("\n", " | ").Trim(); }
 
         // The control's texts, or else the name of the picture it shows.
         static string Label(GameObject control)
@@ -190,6 +191,13 @@ namespace UnityEngine
             return "[button] " + name + label + disabled;
         }
 
+        // The picture a world object shows where it differs from its name (e.g. a used chest).
+        static string Shows(GameObject go)
+        {
+            SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
+            return renderer != null && renderer.sprite != null && renderer.sprite.name != go.name.Replace("(Clone)", "") ? " (" + renderer.sprite.name + ")" : "";
+        }
+
         static string Position(GameObject go)
         {
             Vector3 p = go.transform.position;
@@ -220,7 +228,7 @@ namespace UnityEngine
             StringBuilder b = new StringBuilder();
             Section(b, "Texts", texts);
             Section(b, "Controls", controls);
-            Section(b, "World", numbered.Select((go, i) => (i + 1) + ". " + go.name + " at " + Position(go)).ToList());
+            Section(b, "World", numbered.Select((go, i) => (i + 1) + ". " + go.name + Shows(go) + " at " + Position(go)).ToList());
             return b.Length == 0 ? "(nothing on the screen)" : b.ToString().TrimEnd('\n');
         }
 
@@ -235,13 +243,13 @@ namespace UnityEngine
         #endregion
 
         #region Commands
-        // The first active control with that shown or object name (or else that label), preferring one that can be clicked.
+        // The first active control with that shown or object name (or else that label, or its first part), preferring one that can be clicked.
         static GameObject FindControl(string name, Func<GameObject, bool> kind)
         {
             List<KeyValuePair<string, GameObject>> controls = Controls().Where(c => kind(c.Value)).ToList();
             List<GameObject> matches = controls.Where(c => string.Equals(c.Key, name, StringComparison.OrdinalIgnoreCase) || string.Equals(c.Value.name, name, StringComparison.OrdinalIgnoreCase)).Select(c => c.Value).ToList();
             if (matches.Count == 0)
-                matches = controls.Select(c => c.Value).Where(go => string.Equals(Label(go), name, StringComparison.OrdinalIgnoreCase)).ToList();
+                matches = controls.Select(c => c.Value).Where(go => string.Equals(Label(go), name, StringComparison.OrdinalIgnoreCase) || string.Equals(Label(go).Split(" / ")[0], name, StringComparison.OrdinalIgnoreCase)).ToList();
             return matches.FirstOrDefault(Clickable) ?? matches.FirstOrDefault();
         }
 
