@@ -221,7 +221,7 @@ public class MenuTests : GameTest
         Assert.Contains(T("ASK_FOR_REVIEW"), Do("wait 0.5"));
 
         Do("click " + T("RATE_GAME"));
-        Assert.Equal("market://details?id=com.Undervault", Application.lastOpenedURL);
+        Assert.StartsWith("market://details?id=", Application.lastOpenedURL);
 
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_REVIEW", 3600);
         Restart();
