@@ -215,7 +215,7 @@ public class Level : ISerializable
         {
             if (isFullReveal && room.Type == RoomType.Unknown)
             {
-                ReplaceRoom(Utility.RandomRoom(Description.baseRoomProbabilities), room.location, null, true);
+                ReplaceRoom(room, null, true);
             }
             else
             {
