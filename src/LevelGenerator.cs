@@ -146,7 +146,7 @@ public class LevelGenerator : MonoBehaviour
 
     /// <summary>
     /// Walks the cells in order, creating missing rooms as Unknown and linking each cell to the
-    /// previous one.
+    /// previous one with a two-way passage.
     /// </summary>
     void GeneratePath(Path path, Level level)
     {
@@ -161,7 +161,7 @@ public class LevelGenerator : MonoBehaviour
             // from being connected to itself.
             if (prevRoom != null && prevRoom.location != x)
             {
-                level.GenerateConnection(prevRoom.location, x);
+                level.GenerateConnection(prevRoom.location, x, true);
             }
             prevRoom = level.GetRoom(x);
         }

@@ -106,7 +106,8 @@ public class CharacterTests : GameTest
         FightNextTo(Bandit);
         Room start = Player.PreviousRoom;
 
-        // The way in is one-way: there is nowhere to retreat to.
+        // Over a one-way way in there is nowhere to retreat to.
+        start.GetConnection(Player.LocationRoom.location).IsBilateral = false;
         Assert.Contains("There is no room to retreat to.", Do("click Retreat"));
         Assert.True(GameManager.Instance.IsInBattle);
 

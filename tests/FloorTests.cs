@@ -89,13 +89,38 @@ public class FloorTests : GameTest
         Assert.NotEqual(layout, Layout());
     }
 
+    /// <summary>
+    /// The rooms a player may walk to from a room, levers pulled open.
+    /// </summary>
+    static HashSet<Room> Reachable(Room from)
+    {
+        HashSet<Room> reached = new HashSet<Room> { from };
+        Queue<Room> queue = new Queue<Room>(reached);
+        while (queue.Count > 0)
+            foreach (Room next in queue.Dequeue().GetConnectedRooms(false, true).Where(r => r != null && reached.Add(r)))
+                queue.Enqueue(next);
+        return reached;
+    }
+
+    [Fact]
+    public void EveryRoomReachableFromTheStartLeadsOnToTheExit()
+    {
+        for (int seed = 1000; seed < 1020; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            Game.StartNewGame();
+            Room exit = Floor.GetRoom(Floor.exitCell);
+            Assert.All(Reachable(Floor.GetRoom(Floor.startCell)), room => Assert.Contains(exit, Reachable(room)));
+        }
+    }
+
     [Fact]
     public void ClickingAConnectedRoomMovesThePlayerAndRevealsItsNeighbours()
     {
         Do("click PLAY");
         Room start = Hero.LocationRoom;
         Cell next = start.GetConnectedRooms()[0].location;
-        Assert.False(start.GetConnection(next).IsBilateral);
+        Assert.True(start.GetConnection(next).IsBilateral);
         Room room = Floor.ReplaceRoom(RoomType.Corridor, next, null, true);
 
         Click(room.gameObject);
@@ -103,7 +128,8 @@ public class FloorTests : GameTest
         Assert.Same(room, Hero.LocationRoom);
         Assert.All(room.GetConnectedRooms(true), r => Assert.True(r.IsVisible));
 
-        // Back against the one-way passage, and to a room with no passage at all.
+        // Back against a one-way passage, and to a room with no passage at all.
+        start.GetConnection(next).IsBilateral = false;
         int turn = Game.TurnNumber;
         Click(start.gameObject);
         Room apart = Floor.ReplaceRoom(RoomType.Corridor, Floor.exitCell, null, true);
