@@ -107,6 +107,21 @@ public class ItemTests : GameTest
     }
 
     [Fact]
+    public void AnObjectInAnotherRoomIsNotUsedAndTheClickGoesToItsRoom()
+    {
+        Play();
+        Room next = Build(RoomType.Corridor, false, null, "library");
+        LibraryItem library = next.GetComponentInChildren<LibraryItem>();
+
+        Click(library.gameObject);
+        Assert.Equal(0, Player.SkillPoints);
+        Assert.Same(next, Here);
+
+        Click(library.gameObject);
+        Assert.Equal(2, Player.SkillPoints);
+    }
+
+    [Fact]
     public void SeedsPlantedInALitCaveGrowIntoBerriesToHarvest()
     {
         Play();

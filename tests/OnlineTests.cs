@@ -240,16 +240,17 @@ public class OnlineTests : GameTest
 
     /// <summary>
     /// Starts a game with more play time without ads than an ad allows (as kept from an earlier
-    /// run), takes the next-floor door (its floor shown as a map would) and proceeds.
+    /// run), takes a next-floor door in the next room and proceeds.
     /// </summary>
     string EnterWaitingRoom()
     {
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_ADS", 3000);
         Restart();
         Do("click PLAY");
-        Level level = GameManager.Instance.CurrentLevel;
-        level.RevealLevel(false);
-        Assert.Contains("Floor cleared", Click(level.GetRoom(level.exitCell).GetComponentInChildren<DoorItem>().gameObject));
+        Room exit = GameManager.Instance.CurrentLevel.ReplaceRoom(RoomType.Corridor, GameManager.Instance.ActivePlayer.LocationRoom.GetConnectedRooms()[0],
+            new[] { PrefabManager.Instance.GetPrefab("exit").GetComponent<Item>() }, true, false, false);
+        Click(exit.gameObject);
+        Assert.Contains("Floor cleared", Click(exit.GetComponentInChildren<DoorItem>().gameObject));
         return Do("click PROCEED");
     }
 

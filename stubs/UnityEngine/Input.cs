@@ -10,8 +10,20 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
         static bool clickPressed, clickDown;
 
-        // The world object under the host's mouse; stands in for a camera raycast (not in the engine).
-        public static GameObject hoveredObject;
+        static GameObject pointed;
+
+        // The world object under the host's mouse; stands in for a camera raycast (not in the engine),
+        // which hits an enabled collider around it first, as a room's box covers what stands in it.
+        public static GameObject hoveredObject { get { return Hit(pointed); } set { pointed = value; } }
+
+        internal static GameObject Hit(GameObject go)
+        {
+            for (Transform t = go == null ? null : go.transform.parent; t != null; t = t.parent)
+                foreach (Collider2D collider in t.GetComponents<Collider2D>())
+                    if (collider.enabled)
+                        return t.gameObject;
+            return go;
+        }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
