@@ -158,6 +158,9 @@ public class ModalDialog : UIPopup
         title.text = LanguageManager.Instance.GetTextValue("TITLE_MODAL_DIALOG");
 
         cancelButton.interactable = details.isCancelAllowed;
+        // An open dialog shown again keeps the count of hideable popups true.
+        if (gameObject.activeSelf && allowHide != details.isCancelAllowed)
+            activePopupsNum += details.isCancelAllowed ? 1 : -1;
         allowHide = details.isCancelAllowed;
         contentGrid.constraintCount = Screen.width > Screen.height ? 4 : 2;
 

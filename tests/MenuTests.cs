@@ -197,6 +197,24 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void ADialogThatCannotBeClosedReplacingAClosableOneLeavesTheWorldClickableOnceClosed()
+    {
+        Utility.SetBoolPlayerPrefs("TUTORIAL_DONE", true);
+        Do("click PLAY");
+        Room start = GameManager.Instance.ActivePlayer.LocationRoom;
+        Assert.True(start.PlaceItem(PrefabManager.Instance.GetPrefab("chest").GetComponent<Item>()));
+        Assert.Contains("You found cards", Click(start.GetComponentInChildren<LootItem>().gameObject));
+
+        GameManager.Instance.GameOver();
+        Do("wait 0.5");
+        Do("click " + T("TRY_AGAIN"));
+
+        Room room = GameManager.Instance.ActivePlayer.LocationRoom;
+        MoveToANeighbour();
+        Assert.NotSame(room, GameManager.Instance.ActivePlayer.LocationRoom);
+    }
+
+    [Fact]
     public void TutorialSlideShowsWithItsCounterAndSkipEndsItForGood()
     {
         Do("click PLAY");
