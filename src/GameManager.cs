@@ -562,6 +562,7 @@ public class GameManager : MonoBehaviour, ISerializable
     {
         this.isPlaying = false;
         this.isDailyChallenge = false;
+        TutorialManager.Instance.CloseSlide();
     }
 
     /// <summary>

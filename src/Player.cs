@@ -41,7 +41,8 @@ public class Player : Character
     public int Level { get; private set; } = 1;
     public float SpecialRolls { get; set; }
     public RoomType FirstRolledRoom { get; set; }
-    public TargetType Target { get; set; } = TargetType.Body;
+    private TargetType target = TargetType.Body;
+    public TargetType Target { get { return target; } set { target = value; characterVisuals.UpdateStatsPopup(); } }
 
     private void Awake()
     {

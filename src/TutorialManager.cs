@@ -74,6 +74,15 @@ public class TutorialManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A run that ends takes its open slide with it.
+    /// </summary>
+    public void CloseSlide()
+    {
+        currentSlide = null;
+        tutorialPopup.Hide();
+    }
+
     private void Show(TutorialSlide slide)
     {
         currentSlide = slide;

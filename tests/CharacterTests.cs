@@ -100,6 +100,20 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
+    public void ChoosingABodyPartShowsItsDamageAndAccuracyAtOnce()
+    {
+        Enemy bandit = FightNextTo(Bandit);
+        Set(Player, "accuracy", 80f);
+        Do("click HEAD");
+
+        string screen = Do("click LEGS");
+
+        int defence = (int)bandit.Defence;
+        Assert.Contains("Damage:\n  " + Player.MinDamage(defence, true) + " - " + Player.MaxDamage(defence, true) + "\n  * Accuracy:\n  "
+            + Player.GetStat(StatType.Accuracy, true, true, true, true).ToString("0.##") + "%", screen);
+    }
+
+    [Fact]
     public void RetreatLeavesTheBattleForThePreviousRoom()
     {
         SetChance(SkillType.Retreat, 100);
@@ -191,8 +205,7 @@ public class CharacterTests : GameTest
         Do("click PLAY");
         Do("click SKILLS");
         string refused = Do("click SKILL_PUNCH");
-        Assert.Contains("Not enough points", refused);
-        Assert.Contains("[button] LEARN \"Learn\" (disabled)", refused);
+        Assert.Contains("[button] LEARN \"Learn / Not enough points\" (disabled)", refused);
         Do("click CLOSE");
 
         Player.SkillPoints = 1;

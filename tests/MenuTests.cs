@@ -232,6 +232,19 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void AnOpenTutorialSlideEndsWithItsRun()
+    {
+        Do("click PLAY");
+        Assert.Contains(T("TUTORIAL_ROULETTE"), MoveToANeighbour());
+
+        GameManager.Instance.GameOver();
+        string over = Do("wait 0.5");
+
+        Assert.Contains("You died.", over);
+        Assert.DoesNotContain(T("TUTORIAL_ROULETTE"), over);
+    }
+
+    [Fact]
     public void ReviewPromptAfterAnHourRateOpensTheStoreAndNeverAsksAgain()
     {
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_REVIEW", 3600);

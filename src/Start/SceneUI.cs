@@ -127,7 +127,9 @@ public static class SceneUI
         PlayerStatsPopup stats = Close(Fill(Popup<PlayerStatsPopup>("PlayerStats", true)));
 
         SkillsPopup skills = Popup<SkillsPopup>("Skills", true);
-        Btn(skills, "LEARN", skills.LearnSkill, "learnButtonText", "learnButton");
+        Button learn = Btn(skills, "LEARN", skills.LearnSkill, "learnButtonText", "learnButton");
+        // The caption sits on the learn button and hides with it.
+        Scene.Set(skills, "learnButtonCaptionText", Scene.Add<Text>("learnButtonCaptionText", learn.transform));
         Btn(skills, "DESELECT", skills.DeselectSkill);
         GameObject properties = Scene.Object("skillPropertiesHolder", skills.transform);
         Scene.Set(skills, "skillPropertiesHolder", properties);
@@ -543,7 +545,8 @@ public static class SceneUI
         {
             Btn(handler, "ACTION" + i, null, "button" + i + "Text", "button" + i);
         }
-        return Fill(handler);
+        // The end screen's card actions never show or hide an empty-selection line, so they have none.
+        return Fill(handler, actionType == InventoryActionType.EndScreen ? "noCardSelectedText" : null);
     }
 
     static UIInventory Inventory(Component owner, string field, InventoryClickHandler handler, bool stackItems = true)
