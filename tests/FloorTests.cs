@@ -29,21 +29,31 @@ public class FloorTests : GameTest
     }
 
     /// <summary>
-    /// The rooms after from on the way to to along the passages a player may take, or null.
+    /// The rooms a player may walk to from a room (with locked passages if asked), each with the
+    /// room it is entered from.
     /// </summary>
-    static List<Room> Route(Room from, Room to)
+    static Dictionary<Room, Room> Walk(Room from, bool includeLocked = false)
     {
         Dictionary<Room, Room> cameFrom = new Dictionary<Room, Room> { { from, null } };
         Queue<Room> queue = new Queue<Room>(new[] { from });
         while (queue.Count > 0)
         {
             Room room = queue.Dequeue();
-            foreach (Room next in room.GetConnectedRooms().Where(r => r != null && !cameFrom.ContainsKey(r)))
+            foreach (Room next in room.GetConnectedRooms(false, includeLocked).Where(r => r != null && !cameFrom.ContainsKey(r)))
             {
                 cameFrom[next] = room;
                 queue.Enqueue(next);
             }
         }
+        return cameFrom;
+    }
+
+    /// <summary>
+    /// The rooms after from on the way to to along the passages a player may take, or null.
+    /// </summary>
+    static List<Room> Route(Room from, Room to)
+    {
+        Dictionary<Room, Room> cameFrom = Walk(from);
         if (!cameFrom.ContainsKey(to))
             return null;
         List<Room> path = new List<Room>();
@@ -89,19 +99,6 @@ public class FloorTests : GameTest
         Assert.NotEqual(layout, Layout());
     }
 
-    /// <summary>
-    /// The rooms a player may walk to from a room, levers pulled open.
-    /// </summary>
-    static HashSet<Room> Reachable(Room from)
-    {
-        HashSet<Room> reached = new HashSet<Room> { from };
-        Queue<Room> queue = new Queue<Room>(reached);
-        while (queue.Count > 0)
-            foreach (Room next in queue.Dequeue().GetConnectedRooms(false, true).Where(r => r != null && reached.Add(r)))
-                queue.Enqueue(next);
-        return reached;
-    }
-
     [Fact]
     public void EveryRoomReachableFromTheStartLeadsOnToTheExit()
     {
@@ -110,7 +107,8 @@ public class FloorTests : GameTest
             UnityEngine.Random.InitState(seed);
             Game.StartNewGame();
             Room exit = Floor.GetRoom(Floor.exitCell);
-            Assert.All(Reachable(Floor.GetRoom(Floor.startCell)), room => Assert.Contains(exit, Reachable(room)));
+            // Levers are pulled open on the way.
+            Assert.All(Walk(Floor.GetRoom(Floor.startCell), true).Keys, room => Assert.True(Walk(room, true).ContainsKey(exit)));
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,19 @@ public abstract class GameTest : IDisposable
         Input.hoveredObject = target;
         Input.PressMouseButton();
         return Do("wait 1.5");
+    }
+
+    /// <summary>
+    /// Builds a room with the next-floor door in place of an unknown room next to the player, walks
+    /// in and opens the door.
+    /// </summary>
+    protected string EndOfFloor()
+    {
+        Room here = GameManager.Instance.ActivePlayer.LocationRoom;
+        Room exit = GameManager.Instance.CurrentLevel.ReplaceRoom(RoomType.Corridor, here.GetConnectedRooms().First(room => room.Type == RoomType.Unknown),
+            new[] { PrefabManager.Instance.GetPrefab("exit").GetComponent<Item>() }, true, false, false);
+        Click(exit.gameObject);
+        return Click(exit.GetComponentInChildren<DoorItem>().gameObject);
     }
 
     /// <summary>

@@ -281,16 +281,6 @@ public class ItemTests : GameTest
         Assert.Equal("map", ShopUI.shopInventory.GetCards().Single().cardInfo.id);
     }
 
-    /// <summary>
-    /// Builds a room with the next-floor door next to the player, walks in and opens the door.
-    /// </summary>
-    string EndOfFloor()
-    {
-        Room exit = Build(RoomType.Corridor, false, null, "exit");
-        Click(exit.gameObject);
-        return Click(exit.GetComponentInChildren<DoorItem>().gameObject);
-    }
-
     [Fact]
     public void PackedCardsGoAlongToTheNextFloorAndTheRestAreRecycled()
     {

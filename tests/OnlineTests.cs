@@ -247,10 +247,7 @@ public class OnlineTests : GameTest
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_ADS", 3000);
         Restart();
         Do("click PLAY");
-        Room exit = GameManager.Instance.CurrentLevel.ReplaceRoom(RoomType.Corridor, GameManager.Instance.ActivePlayer.LocationRoom.GetConnectedRooms()[0],
-            new[] { PrefabManager.Instance.GetPrefab("exit").GetComponent<Item>() }, true, false, false);
-        Click(exit.gameObject);
-        Assert.Contains("Floor cleared", Click(exit.GetComponentInChildren<DoorItem>().gameObject));
+        Assert.Contains("Floor cleared", EndOfFloor());
         return Do("click PROCEED");
     }
 
