@@ -153,12 +153,12 @@ namespace UnityEngine
             return graphic != null && graphic.enabled && graphic.raycastTarget && rect.anchorMin == Vector2.zero && rect.anchorMax == Vector2.one && UnderCanvas(go);
         }
 
-        // The world objects with a collider that a click reaches: those of the screen the topmost blocker covers with, or with no blocker those outside the UI.
+        // The world objects with a collider: those of the screen the topmost blocker covers with, or with no blocker those outside the UI.
         static List<GameObject> WorldObjects()
         {
             List<GameObject> active = ActiveObjects().ToList();
             GameObject blocker = active.LastOrDefault(IsBlocker);
-            return active.Where(go => !IsControl(go) && go.GetComponents<Collider2D>().Any(c => c.enabled) && Input.Hit(go) == go
+            return active.Where(go => !IsControl(go) && go.GetComponents<Collider2D>().Any(c => c.enabled)
                 && (blocker != null ? go.transform.IsChildOf(blocker.transform.parent) : !UnderCanvas(go))).ToList();
         }
 
