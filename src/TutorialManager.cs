@@ -68,8 +68,7 @@ public class TutorialManager : MonoBehaviour
         }
         else
         {
-            currentSlide = null;
-            tutorialPopup.Hide();
+            CloseSlide();
             IsDone = true;
         }
     }
@@ -93,8 +92,7 @@ public class TutorialManager : MonoBehaviour
     private void ShowNext()
     {
         int next = slides.IndexOf(currentSlide) + 1;
-        currentSlide = null;
-        tutorialPopup.Hide();
+        CloseSlide();
         if (next < slides.Count && slides[next].ShowEvent == TutorialEvent.None)
         {
             Show(slides[next]);

@@ -236,7 +236,7 @@ public class CharacterTests : GameTest
     GameObject BedInPlayersRoom()
     {
         Do("click PLAY");
-        Player.LocationRoom.PlaceItem(PrefabManager.Instance.GetPrefab("bed").GetComponent<Item>());
+        Player.LocationRoom.PlaceItem(Prefab("bed"));
         return Player.LocationRoom.GetComponentInChildren<BedItem>().gameObject;
     }
 

@@ -39,15 +39,24 @@ public abstract class GameTest : IDisposable
         return Do("wait 1.5");
     }
 
+    protected static Item Prefab(string name) => PrefabManager.Instance.GetPrefab(name).GetComponent<Item>();
+
     /// <summary>
-    /// Builds a room with the next-floor door in place of an unknown room next to the player, walks
-    /// in and opens the door.
+    /// Builds a revealed room of the type, with only the given items, in place of the room or of an
+    /// unknown room next to the player's.
+    /// </summary>
+    protected Room Build(RoomType type, bool enemy, Room at, params string[] items)
+    {
+        at = at ?? GameManager.Instance.ActivePlayer.LocationRoom.GetConnectedRooms().First(room => room.Type == RoomType.Unknown);
+        return GameManager.Instance.CurrentLevel.ReplaceRoom(type, at, items.Select(Prefab).ToArray(), true, enemy, false);
+    }
+
+    /// <summary>
+    /// Builds a room with the next-floor door next to the player, walks in and opens the door.
     /// </summary>
     protected string EndOfFloor()
     {
-        Room here = GameManager.Instance.ActivePlayer.LocationRoom;
-        Room exit = GameManager.Instance.CurrentLevel.ReplaceRoom(RoomType.Corridor, here.GetConnectedRooms().First(room => room.Type == RoomType.Unknown),
-            new[] { PrefabManager.Instance.GetPrefab("exit").GetComponent<Item>() }, true, false, false);
+        Room exit = Build(RoomType.Corridor, false, null, "exit");
         Click(exit.gameObject);
         return Click(exit.GetComponentInChildren<DoorItem>().gameObject);
     }

@@ -27,8 +27,6 @@ public class ItemTests : GameTest
         return card;
     }
 
-    static Item Prefab(string name) => PrefabManager.Instance.GetPrefab(name).GetComponent<Item>();
-
     /// <summary>
     /// Puts the item into the player's room.
     /// </summary>
@@ -36,16 +34,6 @@ public class ItemTests : GameTest
     {
         Assert.True(Here.PlaceItem(Prefab(prefab)));
         return Here.GetComponentsInChildren<T>().Last();
-    }
-
-    /// <summary>
-    /// Builds a revealed room of the type, with only the given items, in place of the room or of an
-    /// unknown room next to the player's.
-    /// </summary>
-    Room Build(RoomType type, bool enemy, Room at, params string[] items)
-    {
-        at = at ?? Here.GetConnectedRooms().First(room => room.Type == RoomType.Unknown);
-        return GameManager.Instance.CurrentLevel.ReplaceRoom(type, at, items.Select(Prefab).ToArray(), true, enemy, false);
     }
 
     [Fact]

@@ -202,7 +202,7 @@ public class MenuTests : GameTest
         Utility.SetBoolPlayerPrefs("TUTORIAL_DONE", true);
         Do("click PLAY");
         Room start = GameManager.Instance.ActivePlayer.LocationRoom;
-        Assert.True(start.PlaceItem(PrefabManager.Instance.GetPrefab("chest").GetComponent<Item>()));
+        Assert.True(start.PlaceItem(Prefab("chest")));
         Assert.Contains("You found cards", Click(start.GetComponentInChildren<LootItem>().gameObject));
 
         GameManager.Instance.GameOver();

@@ -16,7 +16,7 @@ namespace UnityEngine
         // which hits an enabled collider around it first, as a room's box covers what stands in it.
         public static GameObject hoveredObject { get { return Hit(pointed); } set { pointed = value; } }
 
-        internal static GameObject Hit(GameObject go)
+        static GameObject Hit(GameObject go)
         {
             for (Transform t = go == null ? null : go.transform.parent; t != null; t = t.parent)
                 foreach (Collider2D collider in t.GetComponents<Collider2D>())
