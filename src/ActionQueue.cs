@@ -10,6 +10,7 @@ using UnityEngine;
 public class ActionQueue : MonoBehaviour
 {
     private bool isExecutingQueue = false;
+    private int stopCount = 0;
 
     List<DelayedAction> actions = new List<DelayedAction>();
 
@@ -35,10 +36,11 @@ public class ActionQueue : MonoBehaviour
 
     /// <summary>
     /// Clears pending delays and actions; an action already running finishes, but its callback
-    /// chain is cancelled with the coroutines.
+    /// chain is cancelled with the coroutines and does not go on after its post-delay.
     /// </summary>
     public void Stop(){
         isExecutingQueue = false;
+        stopCount++;
         StopAllCoroutines();
         actions.Clear();
     }
@@ -62,8 +64,11 @@ public class ActionQueue : MonoBehaviour
         // itself.
         actions.RemoveAt(0);
 
+        int chainStopCount = stopCount;
         DelayFunction(nextAction.action, nextAction.preDelay, () => {
-            DelayFunction(() => ExecuteAction(), nextAction.postDelay);
+            // A Stop during the action ends this chain, so a chain started after it runs alone.
+            if (chainStopCount == stopCount)
+                DelayFunction(() => ExecuteAction(), nextAction.postDelay);
         });
     }
 

@@ -52,8 +52,15 @@ public class Enemy : Character
         critMultiplier = data.critMultiplier;
         defence = data.defence;
         critChance = data.critChance;
-        // A saved health of 0 runs the death path here, which pays out gold again.
-        Health = data.health;
+        // A saved health of 0 is an enemy that was dying when the game was saved: its gold was
+        // paid then, so it dies again without a second reward.
+        if (data.health > 0)
+            Health = data.health;
+        else
+        {
+            health = 0;
+            Die();
+        }
 
         InitSkills();
 
@@ -117,11 +124,11 @@ public class Enemy : Character
 
         set
         {
-            // Clamped to 0..MaxHealth, using the modified MaxHealth. Any write that reaches 0,
-            // including a repeated one, pays gold and calls Die again.
+            // Clamped to 0..MaxHealth, using the modified MaxHealth. Only the first write that
+            // reaches 0 pays gold and calls Die.
             health = Mathf.Clamp(value, 0, MaxHealth);
 
-            if (health <= 0)
+            if (health <= 0 && !IsDead)
             {
                 // Gold is randomised to 80%..120% of the configured reward and truncated. Example:
                 // a reward of 10 gives 8 to 11.

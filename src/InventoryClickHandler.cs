@@ -277,7 +277,7 @@ public partial class InventoryClickHandler : MonoBehaviour, IMultilingual
                 UIManager.Instance.WriteConsole(new ConsoleMessage("CONSOLE_MESSAGE_RECYCLED_CARD", new []{LanguageManager.Instance.GetTextValue(clickedCard.Card.cardInfo.TitleLanguageKey), clickedCard.Card.cardInfo.recyclePrice.ToString()}, MessageType.Regular), 0f);
             });
         
-        button1.onClick.AddListener(() => SoundManager.Play(UIManager.Instance.equipSound));
+        button1.onClick.AddListener(PlayRecycleSound);
         
         button1.onClick.AddListener(() => RecycleCard(clickedCard.Card, inventory));
         

@@ -32,6 +32,7 @@ public class LeverItem : ActiveItem
 
     public void Init(RoomConnection connection, bool isLocked = true) {
         this.connection = connection;
+        isUsed = !isLocked;
         foreach (SpriteRenderer sr in spriteRenderers) {
             sr.sprite = isLocked ? normalImage : usedImage;
         }

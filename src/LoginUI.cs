@@ -49,7 +49,14 @@ public class LoginUI : MonoBehaviour
             contentHolder.SetActive(false);
             messageText.enabled = true;
             messageText.text = LanguageManager.Instance.GetTextValue("MESSAGE_LOGGING_IN");
-            TryLogin(PlayerPrefs.GetString("LOGIN"), PlayerPrefs.GetString("PASSWORD"));
+            // The id linked to the account at the last login stands in for the password, which is
+            // not kept on the device.
+            LoginWithCustomIDRequest request = new LoginWithCustomIDRequest()
+            {
+                CustomId = PlayerPrefs.GetString("LOGIN_ID"),
+                CreateAccount = false
+            };
+            PlayFabClientAPI.LoginWithCustomID(request, OnLogin, OnFailLogin, null, null);
         }
         else
         {
@@ -80,7 +87,6 @@ public class LoginUI : MonoBehaviour
         signupButton.interactable = false;
 
         PlayerPrefs.SetString("LOGIN", loginNicknameInput.text);
-        PlayerPrefs.SetString("PASSWORD", loginPasswordInput.text);
 
         TryLogin(loginNicknameInput.text, loginPasswordInput.text);
     }
@@ -112,7 +118,6 @@ public class LoginUI : MonoBehaviour
         signupButton.interactable = false;
 
         PlayerPrefs.SetString("LOGIN", signupNicknameInput.text);
-        PlayerPrefs.SetString("PASSWORD", signupPasswordInput.text);
 
         TrySignup(signupNicknameInput.text, signupPasswordInput.text);
     }
@@ -148,6 +153,7 @@ public class LoginUI : MonoBehaviour
         playfabId = result.PlayFabId;
         onLoginCallback();
         PlayerPrefs.SetInt("IS_LOGGED_IN", 1);
+        RememberLogin();
         loginButton.interactable = true;
         signupButton.interactable = true;
         tabsHolder.SetActive(false);
@@ -164,12 +170,32 @@ public class LoginUI : MonoBehaviour
         Debug.Log(error);
         messageText.enabled = true;
         messageText.text = error.ErrorMessage;
+        // A failed login at start logs out and shows the login and sign-up pages again.
+        PlayerPrefs.DeleteKey("IS_LOGGED_IN");
+        tabsHolder.SetActive(true);
+        contentHolder.SetActive(true);
+    }
+
+    /// <summary>
+    /// Links a new random id to the account and keeps it for the login at the next start, so no
+    /// password is stored on the device; one kept by an earlier version is deleted.
+    /// </summary>
+    private void RememberLogin()
+    {
+        string loginId = Guid.NewGuid().ToString();
+        LinkCustomIDRequest request = new LinkCustomIDRequest()
+        {
+            CustomId = loginId
+        };
+        PlayFabClientAPI.LinkCustomID(request, (result) => { PlayerPrefs.SetString("LOGIN_ID", loginId); }, (error) => { Debug.Log(error); }, null, null);
+        PlayerPrefs.DeleteKey("PASSWORD");
     }
 
     private void OnRegister(RegisterPlayFabUserResult result)
     {
         onLoginCallback();
         PlayerPrefs.SetInt("IS_LOGGED_IN", 1);
+        RememberLogin();
         loginButton.interactable = true;
         signupButton.interactable = true;
         Debug.Log(result);
@@ -189,7 +215,7 @@ public class LoginUI : MonoBehaviour
         {
             Keys = new List<string>() { "playedDailyChallenge" }
         };
-        PlayFabClientAPI.GetUserData(request, OnUserData, (error) => { }, null, null);
+        PlayFabClientAPI.GetUserData(request, OnUserData, OnFailGetPlayerResult, null, null);
     }
 
     private void OnUserData(GetUserDataResult result)
@@ -200,7 +226,7 @@ public class LoginUI : MonoBehaviour
             {
                 Keys = new List<string>() { "dailySeed" }
             };
-            PlayFabClientAPI.GetTitleData(request, OnTitleData, (error) => { }, null, null);
+            PlayFabClientAPI.GetTitleData(request, OnTitleData, OnFailGetPlayerResult, null, null);
         }
         else
         {
@@ -265,6 +291,6 @@ public class LoginUI : MonoBehaviour
         PlayFabClientAPI.UpdateUserData(request, (result) =>
         {
             GameManager.Instance.StartDailyChallenge(seed);
-        }, (error) => { Debug.Log(error); });
+        }, (error) => { Debug.Log(error); OnFailGetPlayerResult(error); });
     }
 }

@@ -138,7 +138,7 @@ public class MainMenuUI : UIScreen
         UIManager.Instance.levelCamera.Unlock();
 
         // Starting a new game while a save exists asks for confirmation first; No leaves the save
-        // untouched.
+        // untouched and locks the camera again for the menu.
         if (SaveLoad.SaveExists)
         {
             UIManager.Instance.ShowDialog(
@@ -152,7 +152,8 @@ public class MainMenuUI : UIScreen
                         }
                     ),
                     new EventButtonDetails(
-                        LanguageManager.Instance.GetTextValue("NO")
+                        LanguageManager.Instance.GetTextValue("NO"),
+                        UIManager.Instance.levelCamera.Lock
                     )
                 )
             );

@@ -41,25 +41,25 @@ public class PlayerInventory : Inventory
         PlayerInventoryData d = (PlayerInventoryData)data;
         this.data = d;
 
-        // An existing slot card is kept rather than rebuilt from data, so restoring state over a
-        // live inventory only fills empty slots and clears slots whose saved value is null.
+        // Every slot is rebuilt from data, so restoring state over a live inventory replaces the
+        // equipped cards and their durability, and clears slots whose saved value is null.
         if (d.weapon == null) weapon = null;
-        else if (weapon == null) weapon = new Card(d.weapon);
+        else weapon = new Card(d.weapon);
 
         if (d.armor == null) armor = null;
-        else if (armor == null) armor = new Card(d.armor);
+        else armor = new Card(d.armor);
 
         if (d.ring1 == null) ring1 = null;
-        else if (ring1 == null) ring1 = new Card(d.ring1);
+        else ring1 = new Card(d.ring1);
 
         if (d.ring2 == null) ring2 = null;
-        else if (ring2 == null) ring2 = new Card(d.ring2);
+        else ring2 = new Card(d.ring2);
 
         if (d.backpack == null) backpack = null;
-        else if (backpack == null) backpack = new Card(d.backpack);
+        else backpack = new Card(d.backpack);
 
         if (d.utility == null) utility = null;
-        else if (utility == null) utility = new Card(d.utility);
+        else utility = new Card(d.utility);
     }
 
     /// <summary>

@@ -22,10 +22,7 @@ public class Room : MonoBehaviour, ISerializable
 		{
 			backgroundRenderer.sprite = spriteVariations[spriteNum];
 		}
-		if (data.isInverted)
-		{
-			backgroundRenderer.flipX = true;
-		}
+		backgroundRenderer.flipX = data.isInverted;
 
 		// Any existing character and items are destroyed before the saved ones are built, so
 		// restoring twice does not duplicate objects, and the light they gave goes with them.
@@ -105,17 +102,14 @@ public class Room : MonoBehaviour, ISerializable
 			itemLocation.item.CreateSnapshot();
 		}
 
-		// Items are only rewritten when the count differs. Otherwise the existing ItemData entries
-		// are kept as they are, on top of the per-item snapshots above.
-		if (data.items.Count != itemLocations.Count)
+		// Items are rewritten from the ones in the room, so an item taken out and another put in
+		// are saved even when the count stays the same.
+		data.items.Clear();
+		foreach (ItemLocation itemLocation in itemLocations)
 		{
-			data.items.Clear();
-			foreach (ItemLocation itemLocation in itemLocations)
-			{
-				ItemData itemData = (ItemData)itemLocation.item.GetState();
-				itemData.orderInLayer = itemLocation.layerIndex;
-				data.items.Add(itemData);
-			}
+			ItemData itemData = (ItemData)itemLocation.item.GetState();
+			itemData.orderInLayer = itemLocation.layerIndex;
+			data.items.Add(itemData);
 		}
 	}
 

@@ -22,7 +22,7 @@ public class RoomActionsBar : MonoBehaviour
 
 		foreach (Card card in cards)
 		{
-			if (TryConsumableCard(player, room, card, cardIndex))
+			if (cardIndex < uiCards.Count && TryConsumableCard(player, room, card, cardIndex))
             {
 				cardIndex++;
             }
@@ -30,14 +30,13 @@ public class RoomActionsBar : MonoBehaviour
 
         foreach (Card card in cards)
         {
-            if (TryDeployableCard(player, room, card, cardIndex))
+            if (cardIndex < uiCards.Count && TryDeployableCard(player, room, card, cardIndex))
             {
                 cardIndex++;
             }
         }
 
-        // Caps the visible slots at four; the counter itself can run higher, so uiCards needs a
-        // slot for every card that passes a check.
+        // Caps the visible slots at four; cards past the last slot in uiCards are not tried.
         cardIndex = Mathf.Min(cardIndex, 4); // Display max 4 cards
 
         // Sets the pool to exactly cardIndex active items, hiding the slots left over from a

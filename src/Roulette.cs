@@ -150,7 +150,7 @@ public class Roulette : MonoBehaviour
 		float rot = randRot - 45;
 		if (rot < 0)
 			rot += 360;
-		targetRotation = transform.rotation.z + rot;
+		targetRotation = transform.eulerAngles.z + rot;
 
 		isRotating = true;
 		

@@ -15,9 +15,8 @@ public static class SaveLoad
 	public static void Save(GameData savedGame, bool isDailyChallenge)
 	{
 		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Create (Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME));
+		using FileStream file = File.Create (Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME));
 		bf.Serialize (file, savedGame);
-		file.Close();
 	}
 
 	public static void Delete(bool isDailyChallenge)
@@ -30,9 +29,8 @@ public static class SaveLoad
 		if (File.Exists(Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME)))
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME), FileMode.Open);
+			using FileStream file = File.Open(Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME), FileMode.Open);
 			GameData savedGame = (GameData)bf.Deserialize(file);
-			file.Close();
 			return savedGame;
 		}
 

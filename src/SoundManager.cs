@@ -44,6 +44,10 @@ public static class SoundManager
 				break;
 			case SoundType.Music:
 				GameManager.Instance.musicSource.Stop();
+				// Nothing plays now, so the music asked for next starts again, and a playlist waits
+				// for no next track.
+				currentMusicSound = null;
+				GameManager.Instance.StopDelayMusicPlaylist();
 				break;
 			case SoundType.SFX:
 				GameManager.Instance.sfxSource.Stop();
@@ -108,9 +112,8 @@ public static class SoundManager
 			return;
 
 		AudioClip clip = sound.RandomClip;
-		// Reads the clip length before the null check in the inner call, so a sound with no clips
-		// throws here.
-		PlayLooping(source, sound, clip, randomizeStart ? Random.Range(0f, clip.length) : 0f);
+		// A sound with no clips plays nothing: the inner call returns on the null clip.
+		PlayLooping(source, sound, clip, randomizeStart && clip != null ? Random.Range(0f, clip.length) : 0f);
 	}
 
 	public static void PlayBackgroundMusic(this SoundEntity sound, AudioClip specificClip = null, bool forcePlay = false)

@@ -90,7 +90,7 @@ public class UIMiniCard : MonoBehaviour
             }
         }
 
-        if (cardText != null)
+        if (cardText != null && card != null)
         {
             SetLabel(card, price);
         }
@@ -112,7 +112,8 @@ public class UIMiniCard : MonoBehaviour
     {
         Card = null;
         cardImage.sprite = image;
-        durabilityHolder.SetActive(false);
+        if (durabilityHolder != null)
+            durabilityHolder.SetActive(false);
 
         backgroundImage.color = isSelected ? selectColor : backgroundColor;
         quantityText.enabled = false;

@@ -18,10 +18,12 @@ public abstract class UIPopup : MonoBehaviour, IMultilingual
     protected bool downScaleOnDesktop;
 
     /// <summary>
-    /// Counts only popups with allowHide; Show and Hide change it only when the active state
-    /// changes.
+    /// Counts only popups with allowHide; Show and Hide change it only when the popup is shown or
+    /// hidden, and a popup still fading out counts as hidden.
     /// </summary>
     public static int activePopupsNum = 0;
+
+    private bool isFadingOut;
 
     public abstract void UpdateLanguage();
 
@@ -37,8 +39,13 @@ public abstract class UIPopup : MonoBehaviour, IMultilingual
     {
         // Data is refreshed on every Show, even when the popup is already open.
         UpdateData();
-        if (!gameObject.activeSelf)
+        if (!gameObject.activeSelf || isFadingOut)
         {
+            // A fade-out still running is stopped, so its OnFadeOut does not hide the popup again.
+            if (isFadingOut)
+                iTween.Stop(gameObject);
+            isFadingOut = false;
+
             if (showTime > 0 && isFading)
             {
                 // Alpha starts at 0 before activation so the first frame does not flash fully
@@ -59,11 +66,12 @@ public abstract class UIPopup : MonoBehaviour, IMultilingual
 
     public virtual void Hide(bool isFading = false)
     {
-        if (gameObject.activeSelf)
+        if (gameObject.activeSelf && !isFadingOut)
         {
             if (hideTime > 0 && isFading)
             {
                 // The object stays active until the fade ends, and OnFadeOut then disables it.
+                isFadingOut = true;
                 iTween.ValueTo(gameObject, iTween.Hash("easetype", iTween.EaseType.easeOutCubic, "from", 1f, "to", 0f, "time", hideTime, "onupdate", "UpdateAlpha", "onupdatetarget", gameObject,
                     "oncomplete", "OnFadeOut", "oncompletetarget", gameObject));
             }
@@ -80,6 +88,7 @@ public abstract class UIPopup : MonoBehaviour, IMultilingual
 
     protected void OnFadeOut()
     {
+        isFadingOut = false;
         gameObject.SetActive(false);
     }
 

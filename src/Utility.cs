@@ -87,10 +87,9 @@ public static class Utility
     public static RoomType RandomRoom(List<RoomType> exceptionRooms = null){
         List<RoomType> array = new List<RoomType>();
 
-        if (exceptionRooms == null)
-            exceptionRooms = new List<RoomType>();
-        // Adds Unknown to the caller's list itself, so a passed list is modified on every call. If
-        // every value is excluded, indexing an empty list throws.
+        // Unknown is added to a copy, so the caller's list stays as it is. If every value is
+        // excluded, indexing an empty list throws.
+        exceptionRooms = exceptionRooms == null ? new List<RoomType>() : new List<RoomType>(exceptionRooms);
         exceptionRooms.Add(RoomType.Unknown);
 
         foreach (RoomType roomType in Enum.GetValues(typeof(RoomType))){
@@ -116,7 +115,7 @@ public static class Utility
         int rand = UnityEngine.Random.Range(0, summ);
         foreach (var roomProb in roomProbabilities){
             if (exceptionRooms == null || !exceptionRooms.Contains(roomProb.roomType)){
-                if (rand < roomProb.probability){
+                if (rand < (int)roomProb.probability){
                     return roomProb.roomType;
                 } else {
                     rand -= (int)roomProb.probability;

@@ -62,6 +62,27 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
+    public void AnEnemyPaysItsGoldOnceThoughHitAgainOrSavedWhileItDies()
+    {
+        Enemy bandit = FightNextTo(Bandit);
+        // Two hits on their way land together, the first one killing.
+        bandit.TakeDamage(100, 0.1f);
+        bandit.TakeDamage(5, 0.1f);
+        Do("wait 0.5");
+        int gold = Player.inventory.Money;
+        Assert.InRange(gold, 8, 12);
+
+        Do("quit");
+        Restart();
+        Do("click CONTINUE");
+        string screen = Do("wait 3");
+
+        Assert.Equal(gold, Player.inventory.Money);
+        Assert.Equal(10f, Player.Experience);
+        Assert.Contains("[button] WAIT", screen);
+    }
+
+    [Fact]
     public void ARunQuitInBattleContinuesOnTheBattleScreen()
     {
         FightNextTo(Bandit);

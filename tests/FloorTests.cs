@@ -231,6 +231,35 @@ public class FloorTests : GameTest
     }
 
     [Fact]
+    public void ASecondChanceRollStoppedWhileTheFirstRoomFadesOutShowsItsOwnRoom()
+    {
+        Do("click PLAY");
+        Hero.SkillPoints = 3;
+        Do("click SKILLS");
+        Do("click SKILL_FORTUNE");
+        Do("click LEARN");
+        Do("click SKILL_SECONDCHANCE");
+        Do("click LEARN");
+        Do("click CLOSE");
+        Click(Hero.LocationRoom.GetConnectedRooms()[0].gameObject);
+        Do("click " + Lang("CORRIDOR"));
+        RoomRolledPopup rolled = Scene.Get<RoomRolledPopup>(Scene.Get<RouletteUI>(Game.roulette, "rouletteUI"), "roomRolledPopup");
+        Input.hoveredObject = GameObject.Find("WHEEL");
+
+        Input.PressMouseButton();
+        while (!rolled.gameObject.activeSelf)
+            PlayerLoop.Frame();
+        // The second roll starts at once and is stopped once the first room has begun to fade out.
+        Input.PressMouseButton();
+        PlayerLoop.Run(1.3f);
+        Input.PressMouseButton();
+
+        string screen = Do("wait 1");
+        Assert.True(rolled.gameObject.activeSelf);
+        Assert.Contains(Lang(Roulette.rolledRoom.ToString().ToUpper()), screen);
+    }
+
+    [Fact]
     public void MiningWithAPickaxeDigsACaveOneWayDownAndTwoWaySideways()
     {
         Do("click PLAY");

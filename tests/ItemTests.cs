@@ -129,6 +129,28 @@ public class ItemTests : GameTest
     }
 
     [Fact]
+    public void APlantSownAgainAfterAHarvestIsSavedAsTheNewPlant()
+    {
+        Play();
+        Give("seeds", 2);
+        Click(Build(RoomType.Cave, false, null, "torch").gameObject);
+        Do("click ROOM_CARD1");
+        GameManager.Instance.SaveGame();
+        for (int i = 0; i < 5; i++)
+            Do("click WAIT");
+        Assert.Contains("You harvested the plant.", Click(Here.GetComponentInChildren<PlantItem>().gameObject));
+
+        // The harvested berries come first in the quick bar, the seeds after them.
+        Assert.Contains("You planted seeds.", Do("click ROOM_CARD2"));
+        Do("click MENU");
+        Do("click SAVE_AND_QUIT");
+        Restart();
+        Do("click CONTINUE");
+
+        Assert.Contains("The plant has not grown yet.", Click(Here.GetComponentInChildren<PlantItem>().gameObject));
+    }
+
+    [Fact]
     public void SpikesHitUnlessEvadedAndAHitMakesThePlayerBleed()
     {
         Play();

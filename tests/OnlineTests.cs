@@ -94,6 +94,7 @@ public class OnlineTests : GameTest
         Assert.DoesNotContain("(disabled)", screen);
         Assert.DoesNotContain("SIGNUP_TAB", screen);
         Assert.Equal("alice", PlayFabBackend.Load().accounts.Find(account => account.displayName == "alice").username);
+        Assert.DoesNotContain("secret1", File.ReadAllText(Path.Combine(dataDir, "playerprefs.txt")));
     }
 
     [Fact]
@@ -109,6 +110,7 @@ public class OnlineTests : GameTest
         Assert.Contains("Welcome, alice!", screen);
         Assert.Contains("[button] START \"Start\"", screen);
         Assert.DoesNotContain("(disabled)", screen);
+        Assert.DoesNotContain("secret1", File.ReadAllText(Path.Combine(dataDir, "playerprefs.txt")));
 
         Restart();
         screen = Do("click DAILY_CHALLENGE");
@@ -117,6 +119,30 @@ public class OnlineTests : GameTest
         Assert.Contains("[button] START \"Start\"", screen);
         Assert.DoesNotContain("(disabled)", screen);
         Assert.DoesNotContain("LOGIN_TAB", screen);
+    }
+
+    [Fact]
+    public void AFailedLoginAtTheNextStartShowsTheLoginPageAgain()
+    {
+        Register("alice");
+        Do("click DAILY_CHALLENGE");
+        Do("type LOGIN_NICKNAME alice");
+        Do("type LOGIN_PASSWORD secret1");
+        Do("click LOGIN");
+        // The account logs in on another device, which takes its login id.
+        PlayFabBackend backend = PlayFabBackend.Load();
+        backend.accounts.Find(account => account.username == "alice").customId = "another device";
+        backend.Save();
+        Restart();
+
+        string screen = Do("click DAILY_CHALLENGE");
+
+        Assert.Contains("User not found", screen);
+        Assert.Contains("[toggle] LOGIN_TAB", screen);
+        Assert.Contains("[button] LOGIN \"Log in\"", screen);
+        Do("type LOGIN_NICKNAME alice");
+        Do("type LOGIN_PASSWORD secret1");
+        Assert.Contains("Welcome, alice!", Do("click LOGIN"));
     }
 
     [Fact]

@@ -22,6 +22,15 @@ namespace PlayFab.ClientModels
         public string PlayFabId { get; set; }
     }
 
+    public class LinkCustomIDRequest
+    {
+        public string CustomId { get; set; }
+    }
+
+    public class LinkCustomIDResult
+    {
+    }
+
     public class RegisterPlayFabUserRequest
     {
         public string Username { get; set; }

@@ -35,6 +35,21 @@ namespace PlayFab
             });
         }
 
+        /// <summary>
+        /// Links the custom id to the logged-in account in place of the one it had; an id another
+        /// account holds is refused.
+        /// </summary>
+        public static void LinkCustomID(LinkCustomIDRequest request, Action<LinkCustomIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            Call(true, resultCallback, errorCallback, (backend, player) =>
+            {
+                if (backend.accounts.Exists(a => a.customId == request.CustomId && a != player))
+                    return new PlayFabError("Custom ID is already linked to another account");
+                player.customId = request.CustomId;
+                return new LinkCustomIDResult();
+            });
+        }
+
         public static void RegisterPlayFabUser(RegisterPlayFabUserRequest request, Action<RegisterPlayFabUserResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             Call(false, resultCallback, errorCallback, (backend, player) =>
