@@ -22,6 +22,16 @@ public class OnlineTests : GameTest
     }
 
     /// <summary>
+    /// Fills the login page (open at first) and submits it.
+    /// </summary>
+    string LogIn(string nickname, string password = "secret1")
+    {
+        Do("type LOGIN_NICKNAME " + nickname);
+        Do("type LOGIN_PASSWORD " + password);
+        return Do("click LOGIN");
+    }
+
+    /// <summary>
     /// Another player's account, made and scored through the SDK as the game makes its requests.
     /// </summary>
     void Register(string nickname, int dailyScore = -1, int globalScore = -1)
@@ -102,10 +112,8 @@ public class OnlineTests : GameTest
     {
         Register("alice");
         Do("click DAILY_CHALLENGE");
-        Do("type LOGIN_NICKNAME alice");
-        Do("type LOGIN_PASSWORD secret1");
 
-        string screen = Do("click LOGIN");
+        string screen = LogIn("alice");
 
         Assert.Contains("Welcome, alice!", screen);
         Assert.Contains("[button] START \"Start\"", screen);
@@ -126,9 +134,7 @@ public class OnlineTests : GameTest
     {
         Register("alice");
         Do("click DAILY_CHALLENGE");
-        Do("type LOGIN_NICKNAME alice");
-        Do("type LOGIN_PASSWORD secret1");
-        Do("click LOGIN");
+        LogIn("alice");
         // The account logs in on another device, which takes its login id.
         PlayFabBackend backend = PlayFabBackend.Load();
         backend.accounts.Find(account => account.username == "alice").customId = "another device";
@@ -140,9 +146,7 @@ public class OnlineTests : GameTest
         Assert.Contains("User not found", screen);
         Assert.Contains("[toggle] LOGIN_TAB", screen);
         Assert.Contains("[button] LOGIN \"Log in\"", screen);
-        Do("type LOGIN_NICKNAME alice");
-        Do("type LOGIN_PASSWORD secret1");
-        Assert.Contains("Welcome, alice!", Do("click LOGIN"));
+        Assert.Contains("Welcome, alice!", LogIn("alice"));
     }
 
     [Fact]
@@ -150,10 +154,8 @@ public class OnlineTests : GameTest
     {
         Register("alice");
         Do("click DAILY_CHALLENGE");
-        Do("type LOGIN_NICKNAME alice");
-        Do("type LOGIN_PASSWORD wrong12");
 
-        string screen = Do("click LOGIN");
+        string screen = LogIn("alice", "wrong12");
 
         Assert.Contains("Invalid username or password", screen);
         Assert.Contains("[button] LOGIN \"Log in\"", screen);
