@@ -286,13 +286,13 @@ public abstract class Character : MonoBehaviour, ISerializable
     {
         get
         {
-            var battleStatuses = new List<CharacterStatus>();
+            var levelStatuses = new List<CharacterStatus>();
             foreach (var status in statuses)
             {
                 if (status.info.forLevel)
-                    battleStatuses.Add(status);
+                    levelStatuses.Add(status);
             }
-            return battleStatuses;
+            return levelStatuses;
         }
     }
     #endregion

@@ -607,15 +607,15 @@ public class GameManager : MonoBehaviour, ISerializable
 
         request.Statistics = new List<StatisticUpdate>();
 
-        StatisticUpdate stat = new StatisticUpdate();
-        stat.StatisticName = "Daily challenge";
-        stat.Value = score;
-        request.Statistics.Add(stat);
+        StatisticUpdate dailyStat = new StatisticUpdate();
+        dailyStat.StatisticName = "Daily challenge";
+        dailyStat.Value = score;
+        request.Statistics.Add(dailyStat);
 
-        StatisticUpdate stat2 = new StatisticUpdate();
-        stat2.StatisticName = "Global leaderboard";
-        stat2.Value = score;
-        request.Statistics.Add(stat2);
+        StatisticUpdate globalStat = new StatisticUpdate();
+        globalStat.StatisticName = "Global leaderboard";
+        globalStat.Value = score;
+        request.Statistics.Add(globalStat);
 
         // The same score goes to both statistics in one request. The only handling for a failure
         // is a log line.

@@ -182,19 +182,19 @@ public class LevelDescription
                 {
                     ItemProbability itemPrefabRoomProbability = itemPrefab.RoomProbability(roomTypeQty.Key, levelNum);
 
-                    // Only loot that does not spawn further loot is counted; with SpawnLootChance
+                    // Only loot that does not spawn further loot is counted; with ZeroLootChance
                     // 20, value is scaled by 0.8.
                     levelStat.lootValue += (itemPrefabRoomProbability.minNum
                         + (itemPrefabRoomProbability.maxNum - itemPrefabRoomProbability.minNum)
                         * (itemPrefabRoomProbability.probability / 100f)) * roomTypeQty.Value
                         * ((LootItem)itemPrefab).GetStat(levelNum).lootValue
-                        * ((100 - ((LootItem)itemPrefab).SpawnLootChance(levelNum)) * 0.01f);
+                        * ((100 - ((LootItem)itemPrefab).ZeroLootChance(levelNum)) * 0.01f);
 
                     levelStat.goldFromRooms += (itemPrefabRoomProbability.minNum
                         + (itemPrefabRoomProbability.maxNum - itemPrefabRoomProbability.minNum)
                         * (itemPrefabRoomProbability.probability / 100f)) * roomTypeQty.Value
                         * ((LootItem)itemPrefab).GetStat(levelNum).goldValue
-                        * ((100 - ((LootItem)itemPrefab).SpawnLootChance(levelNum)) * 0.01f);
+                        * ((100 - ((LootItem)itemPrefab).ZeroLootChance(levelNum)) * 0.01f);
                 }
             }
         }

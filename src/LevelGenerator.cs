@@ -124,7 +124,7 @@ public class LevelGenerator : MonoBehaviour
     /// Deterministic for a given seed and level number. The seed is divided by the level number, so
     /// for example 1000 gives 500 for level 2 and 333 for level 3.
     /// </summary>
-    public Level GenerateLevel(int levelNumber, LevelDescription levelInfo, int seed)
+    public Level GenerateLevel(int levelNumber, LevelDescription levelDescription, int seed)
     {
         seed /= levelNumber;
 
@@ -133,7 +133,7 @@ public class LevelGenerator : MonoBehaviour
 
         // The whole layout is drawn from this one seeded sequence. Any added or reordered Random
         // call inside it changes every level produced from a given seed.
-        var level = GenerateLevel(levelNumber, levelInfo);
+        var level = GenerateLevel(levelNumber, levelDescription);
 
         // The background reseeds with the same value, so its tiles do not depend on how many draws
         // the layout used.
@@ -703,18 +703,18 @@ public class LevelGenerator : MonoBehaviour
     /// Marks a path cell when the neighbour above or to the right is missing, or exists but is not
     /// connected, as checked with all three flags true.
     /// </summary>
-    void TryAddUpRightBlockingConnectionCell(Cell cellInPath, LevelDescription levelInfo, Level level,
+    void TryAddUpRightBlockingConnectionCell(Cell cellInPath, LevelDescription levelDescription, Level level,
         ref List<Cell> blockConnectionsFromToUpDirection,
         ref List<Cell> blockConnectionsFromToRightDirection)
     {
-        if (cellInPath.y + 1 < levelInfo.dimensionY)
+        if (cellInPath.y + 1 < levelDescription.dimensionY)
         {
             if (level.GetRoom(cellInPath.x, cellInPath.y + 1) == null || !level.GetRoom(cellInPath.x, cellInPath.y + 1).IsConnected(level.GetRoom(cellInPath), true, true, true))
             {
                 blockConnectionsFromToUpDirection.Add(cellInPath);
             }
         }
-        if (cellInPath.x + 1 < levelInfo.dimensionX)
+        if (cellInPath.x + 1 < levelDescription.dimensionX)
         {
             if (level.GetRoom(cellInPath.x + 1, cellInPath.y) == null || !level.GetRoom(cellInPath.x + 1, cellInPath.y).IsConnected(level.GetRoom(cellInPath), true, true, true))
             {

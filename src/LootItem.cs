@@ -14,7 +14,7 @@ public class LootItem : ActiveItem
     [SerializeField]
     private FloatLevelProperties zeroLootChance;
 
-    public float SpawnLootChance(int levelNum) {
+    public float ZeroLootChance(int levelNum) {
         return zeroLootChance.GetProperty(levelNum);
     }
 

@@ -439,11 +439,11 @@ public class PlayerInventory : Inventory
     #endregion
 
     protected override Card AddCard(Card card, List<Card> cardsInventory) {
-        var tmp = base.AddCard(card, cardsInventory);
+        var addedCard = base.AddCard(card, cardsInventory);
 
         onInventoryChangedAction(card);
 
-        return tmp;
+        return addedCard;
     }
 
     protected override void RemoveCard(Card card, List<Card> cardsInventory) {

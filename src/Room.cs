@@ -231,7 +231,7 @@ public class Room : MonoBehaviour, ISerializable
 						// optional extra weighted by probability) times the per-item amount times
 						// the share not rolled empty. Example: min 1, max 3, probability 50 gives
 						// 2 items; value 0.5 with a 20% empty chance gives 2 * 0.5 * 0.8 = 0.8.
-						float val = (float)System.Math.Round((probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * (iterator.value * (100.0f - lootItem.SpawnLootChance(levelNumber + 1)) * 0.01f), 3, System.MidpointRounding.AwayFromZero);
+						float val = (float)System.Math.Round((probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * (iterator.value * (100.0f - lootItem.ZeroLootChance(levelNumber + 1)) * 0.01f), 3, System.MidpointRounding.AwayFromZero);
 						if (val > 0)
 						{
 							currentStat.lootNumber.AddToKey(iterator.key, val);
@@ -239,14 +239,14 @@ public class Room : MonoBehaviour, ISerializable
 					}
 					foreach (StrFloat iterator in lootStat.lootCategoryNumber.values)
 					{
-						float val = (float)System.Math.Round((probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * (iterator.value * (100.0f - lootItem.SpawnLootChance(levelNumber + 1)) * 0.01f), 3, System.MidpointRounding.AwayFromZero);
+						float val = (float)System.Math.Round((probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * (iterator.value * (100.0f - lootItem.ZeroLootChance(levelNumber + 1)) * 0.01f), 3, System.MidpointRounding.AwayFromZero);
 						if (val > 0)
 						{
 							currentStat.lootCategoryNumber.AddToKey(iterator.key, val);
 						}
 					}
-					currentStat.lootValue += (probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * lootItem.GetStat(levelNumber + 1).lootValue * ((100.0f - lootItem.SpawnLootChance(levelNumber + 1)) * 0.01f);
-					currentStat.goldAmount += (probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * lootItem.GetStat(levelNumber + 1).goldValue * ((100.0f - lootItem.SpawnLootChance(levelNumber + 1)) * 0.01f);
+					currentStat.lootValue += (probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * lootItem.GetStat(levelNumber + 1).lootValue * ((100.0f - lootItem.ZeroLootChance(levelNumber + 1)) * 0.01f);
+					currentStat.goldAmount += (probability.minNum + (probability.maxNum - probability.minNum) * (probability.probability / 100.0f)) * lootItem.GetStat(levelNumber + 1).goldValue * ((100.0f - lootItem.ZeroLootChance(levelNumber + 1)) * 0.01f);
 				}
 				if (item.IsLight)
 				{
@@ -1040,23 +1040,23 @@ public class Room : MonoBehaviour, ISerializable
 			// maxNum - minNum extra times, and the loop ends when slots or candidates run out.
 			while (emptySlots > 0 && (toSpawnItems.Count > 0 || priorityItems.Count > 0))
 			{
-				int result = 0;
+				int probabilitySum = 0;
 				Dictionary<Item, int> spawnPool = priorityItems.Count>0 ? priorityItems : toSpawnItems;
 				foreach (KeyValuePair<Item, int> iterator in spawnPool)
 				{
-					result += iterator.Key.RoomProbability(type, levelNumber).probability;
+					probabilitySum += iterator.Key.RoomProbability(type, levelNumber).probability;
 				}
 
 				// First a weighted pick by probability over the pool, then a separate percent roll
 				// against the same probability, so an item can be picked and still not spawn.
-				int doSpawn = UnityEngine.Random.Range(0, result);
+				int roll = UnityEngine.Random.Range(0, probabilitySum);
 
 				foreach (KeyValuePair<Item, int> iterator in spawnPool)
 				{
-					if (doSpawn < iterator.Key.RoomProbability(type, levelNumber).probability)
+					if (roll < iterator.Key.RoomProbability(type, levelNumber).probability)
 					{
-						doSpawn = UnityEngine.Random.Range(0, 100);
-						if (doSpawn < iterator.Key.RoomProbability(type, levelNumber).probability)
+						roll = UnityEngine.Random.Range(0, 100);
+						if (roll < iterator.Key.RoomProbability(type, levelNumber).probability)
 						{
 							int spawnSlot = layerSlotIndices[UnityEngine.Random.Range(0, layerSlotIndices.Count)];
 							layerSlotIndices.Remove(spawnSlot);
@@ -1079,7 +1079,7 @@ public class Room : MonoBehaviour, ISerializable
 						break;
 					}
 
-					doSpawn -= iterator.Key.RoomProbability(type, levelNumber).probability;
+					roll -= iterator.Key.RoomProbability(type, levelNumber).probability;
 				}
 			}
 		}
@@ -1121,7 +1121,7 @@ public class Room : MonoBehaviour, ISerializable
 	{
 		if (item.IsLootable)
 		{
-			int lootSpawnChance = 100 - (int)((LootItem)item).SpawnLootChance(levelNumber);
+			int lootSpawnChance = 100 - (int)((LootItem)item).ZeroLootChance(levelNumber);
 			// A lootable item spawns empty when the roll fails. A 100% loot chance skips the roll,
 			// so the item is never emptied.
 			return InstantiateItem(item, holders, slotNumber, lootSpawnChance < 100 && !(UnityEngine.Random.Range(0, 100) < lootSpawnChance));
@@ -1173,15 +1173,15 @@ public class Room : MonoBehaviour, ISerializable
 
 		// Weighted pick by each enemy's level modifier. Using <= lets an edge value fall on the
 		// earlier enemy; if nothing matches, no enemy spawns.
-		float enemyGenerator = UnityEngine.Random.Range(0.0f, max);
+		float roll = UnityEngine.Random.Range(0.0f, max);
 		foreach(Enemy iterator in allEnemies)
 		{
-			if (enemyGenerator <= iterator.levelProbabilityModifiers.GetProperty(levelNumber))
+			if (roll <= iterator.levelProbabilityModifiers.GetProperty(levelNumber))
 			{
 				SpawnEnemy(iterator, showSpawn);
 				return true;
 			}
-			enemyGenerator -= iterator.levelProbabilityModifiers.GetProperty(levelNumber);
+			roll -= iterator.levelProbabilityModifiers.GetProperty(levelNumber);
 		}
 		return false;
 	}

@@ -421,7 +421,7 @@ public class Roulette : MonoBehaviour
 		Clear();
         
 		
-		float oldD = 0;
+		float startAngle = 0;
 
         for (int ix = 0; ix < sectorTypes.Length; ix++)
         {            
@@ -430,7 +430,7 @@ public class Roulette : MonoBehaviour
             {
                 if (previousRoomProbabilities == null)
                 {
-                    sectorsPool[ix].Init(anglesAmount, oldD, GetSectorInfo(sectorTypes[ix]).color, GetSectorInfo(sectorTypes[ix]).image, 0);
+                    sectorsPool[ix].Init(anglesAmount, startAngle, GetSectorInfo(sectorTypes[ix]).color, GetSectorInfo(sectorTypes[ix]).image, 0);
                 }
                 else
                 {	                    
@@ -438,13 +438,13 @@ public class Roulette : MonoBehaviour
                     {
                         if (pair.roomType == sectorTypes[ix])
                         {
-                            sectorsPool[ix].Init(anglesAmount, oldD, GetSectorInfo(sectorTypes[ix]).color, GetSectorInfo(sectorTypes[ix]).image, sectorProbabilities[ix] - pair.probability);
+                            sectorsPool[ix].Init(anglesAmount, startAngle, GetSectorInfo(sectorTypes[ix]).color, GetSectorInfo(sectorTypes[ix]).image, sectorProbabilities[ix] - pair.probability);
                         }
                     }
                 }                
             }
             
-            oldD += anglesAmount;
+            startAngle += anglesAmount;
         }
     }
 	

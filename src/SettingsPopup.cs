@@ -90,11 +90,11 @@ public class SettingsPopup : UIPopup
         Settings.SoundEnabled = isSoundOn;
     }
 
-    public void OnSwitchMusic(bool isSoundOn)
+    public void OnSwitchMusic(bool isMusicOn)
     {
         // Music has its own exposed parameter, so it can be muted while other sound stays on.
-        audioMixer.SetFloat("MusicVolume", isSoundOn ? 0 : -80);
-        Settings.MusicEnabled = isSoundOn;
+        audioMixer.SetFloat("MusicVolume", isMusicOn ? 0 : -80);
+        Settings.MusicEnabled = isMusicOn;
     }
 
     public void OnSwitchCameraMode(bool isFollowingPlayer)

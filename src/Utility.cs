@@ -199,9 +199,9 @@ public static class Utility
         PlayerPrefs.SetInt(key, value);
     }
 
-    public static bool GetBoolPlayerPrefs(string key, bool defaultValueTrue = false){
+    public static bool GetBoolPlayerPrefs(string key, bool defaultValue = false){
         if (!PlayerPrefs.HasKey(key))
-            return defaultValueTrue ? true : false;
+            return defaultValue ? true : false;
 
         // Any stored positive value counts as true; zero or negative is false.
         return PlayerPrefs.GetInt(key) > 0 ? true : false;
