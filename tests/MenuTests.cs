@@ -9,7 +9,7 @@ public class MenuTests : GameTest
 {
     string SaveFile { get { return Path.Combine(dataDir, "game.dat"); } }
 
-    static string T(string key)
+    static string Lang(string key)
     {
         return LanguageManager.Instance.GetTextValue(key);
     }
@@ -45,7 +45,7 @@ public class MenuTests : GameTest
         string screen = Do("click PLAY");
 
         Assert.Contains("Floor\n  1\n  Turn\n  1\n", screen);
-        Assert.Contains(T("CONSOLE_MESSAGE_INTRO"), screen);
+        Assert.Contains(Lang("CONSOLE_MESSAGE_INTRO"), screen);
         Assert.Contains("[button] WAIT", screen);
         Assert.DoesNotContain("[button] PLAY", screen);
     }
@@ -58,12 +58,12 @@ public class MenuTests : GameTest
         Do("click MENU");
         Do("click SAVE_AND_QUIT");
 
-        Assert.Contains(T("MESSAGE_SAVE_EXISTS"), Do("click PLAY"));
-        Assert.Contains("[button] CONTINUE", Do("click " + T("NO")));
+        Assert.Contains(Lang("MESSAGE_SAVE_EXISTS"), Do("click PLAY"));
+        Assert.Contains("[button] CONTINUE", Do("click " + Lang("NO")));
         Assert.True(File.Exists(SaveFile));
 
         Do("click PLAY");
-        Assert.Contains("Turn\n  1\n", Do("click " + T("YES")));
+        Assert.Contains("Turn\n  1\n", Do("click " + Lang("YES")));
         Assert.False(File.Exists(SaveFile));
     }
 
@@ -86,11 +86,11 @@ public class MenuTests : GameTest
 
         string screen = Do("click CONTINUE");
         Assert.Contains("Floor\n  2\n  Turn\n  " + turn + "\n", screen);
-        Assert.Contains(string.Format(T("CONSOLE_MESSAGE_FLOOR_UP"), 2), screen);
-        Assert.Contains(T("CONSOLE_MESSAGE_WAIT"), screen);
+        Assert.Contains(string.Format(Lang("CONSOLE_MESSAGE_FLOOR_UP"), 2), screen);
+        Assert.Contains(Lang("CONSOLE_MESSAGE_WAIT"), screen);
         Assert.Equal(health, GameManager.Instance.ActivePlayer.Health);
         Do("click INVENTORY");
-        Assert.Contains(T("CARD_TITLE_HEALINGPOTION"), Do("click CARD#7"));
+        Assert.Contains(Lang("CARD_TITLE_HEALINGPOTION"), Do("click CARD#7"));
         // The game menu closed by leaving the screen no longer counts as open.
         Do("key Escape");
         Assert.Contains("[button] SAVE_AND_QUIT", Do("key Escape"));
@@ -126,9 +126,9 @@ public class MenuTests : GameTest
         mixer = Scene.Get<AudioMixer>(Find<SettingsPopup>(), "audioMixer");
         Assert.True(mixer.GetFloat("MasterVolume", out master) && master == -80);
         string screen = Do("click OPTIONS");
-        Assert.Contains("[toggle] SOUND \"" + T("SETTINGS_SWITCH_SOUND") + "\": off", screen);
-        Assert.Contains("[toggle] MUSIC \"" + T("SETTINGS_SWITCH_MUSIC") + "\": off", screen);
-        Assert.Contains("[toggle] ITEMS_GLOWING \"" + T("SETTINGS_ITEMS_GLOWING") + "\": on", screen);
+        Assert.Contains("[toggle] SOUND \"" + Lang("SETTINGS_SWITCH_SOUND") + "\": off", screen);
+        Assert.Contains("[toggle] MUSIC \"" + Lang("SETTINGS_SWITCH_MUSIC") + "\": off", screen);
+        Assert.Contains("[toggle] ITEMS_GLOWING \"" + Lang("SETTINGS_ITEMS_GLOWING") + "\": on", screen);
     }
 
     [Fact]
@@ -151,14 +151,14 @@ public class MenuTests : GameTest
     public void CreditsOpenAndGoBackByButtonAndByEscape()
     {
         string credits = Do("click CREDITS");
-        Assert.Contains(T("CREDITS_TEXT"), credits);
+        Assert.Contains(Lang("CREDITS_TEXT"), credits);
         Assert.DoesNotContain("[button] PLAY", credits);
 
         Assert.Contains("[button] PLAY", Do("click BACK"));
         Do("click CREDITS");
         string menu = Do("key Escape");
         Assert.Contains("[button] PLAY", menu);
-        Assert.DoesNotContain(T("CREDITS_TEXT"), menu);
+        Assert.DoesNotContain(Lang("CREDITS_TEXT"), menu);
     }
 
     [Fact]
@@ -207,7 +207,7 @@ public class MenuTests : GameTest
 
         GameManager.Instance.GameOver();
         Do("wait 0.5");
-        Do("click " + T("TRY_AGAIN"));
+        Do("click " + Lang("TRY_AGAIN"));
 
         Room room = GameManager.Instance.ActivePlayer.LocationRoom;
         MoveToANeighbour();
@@ -219,29 +219,29 @@ public class MenuTests : GameTest
     {
         Do("click PLAY");
         string screen = MoveToANeighbour();
-        Assert.Contains(T("TUTORIAL_ROULETTE"), screen);
+        Assert.Contains(Lang("TUTORIAL_ROULETTE"), screen);
         Assert.Contains("0 / 2", screen);
 
         TutorialManager.Instance.OnTutorialEvent(TutorialEvent.RouletteRoll);
         Assert.Contains("1 / 2", Do("look"));
-        Assert.DoesNotContain(T("TUTORIAL_ROULETTE"), Do("click SKIP"));
+        Assert.DoesNotContain(Lang("TUTORIAL_ROULETTE"), Do("click SKIP"));
 
         Restart();
         Do("click PLAY");
-        Assert.DoesNotContain(T("TUTORIAL_ROULETTE"), MoveToANeighbour());
+        Assert.DoesNotContain(Lang("TUTORIAL_ROULETTE"), MoveToANeighbour());
     }
 
     [Fact]
     public void AnOpenTutorialSlideEndsWithItsRun()
     {
         Do("click PLAY");
-        Assert.Contains(T("TUTORIAL_ROULETTE"), MoveToANeighbour());
+        Assert.Contains(Lang("TUTORIAL_ROULETTE"), MoveToANeighbour());
 
         GameManager.Instance.GameOver();
         string over = Do("wait 0.5");
 
         Assert.Contains("You died.", over);
-        Assert.DoesNotContain(T("TUTORIAL_ROULETTE"), over);
+        Assert.DoesNotContain(Lang("TUTORIAL_ROULETTE"), over);
     }
 
     [Fact]
@@ -249,14 +249,14 @@ public class MenuTests : GameTest
     {
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_REVIEW", 3600);
         Restart();
-        Assert.Contains(T("ASK_FOR_REVIEW"), Do("wait 0.5"));
+        Assert.Contains(Lang("ASK_FOR_REVIEW"), Do("wait 0.5"));
 
-        Do("click " + T("RATE_GAME"));
+        Do("click " + Lang("RATE_GAME"));
         Assert.StartsWith("market://details?id=", Application.lastOpenedURL);
 
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_REVIEW", 3600);
         Restart();
-        Assert.DoesNotContain(T("ASK_FOR_REVIEW"), Do("wait 0.5"));
+        Assert.DoesNotContain(Lang("ASK_FOR_REVIEW"), Do("wait 0.5"));
     }
 
     [Fact]
@@ -264,18 +264,18 @@ public class MenuTests : GameTest
     {
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_REVIEW", 3599);
         Restart();
-        Assert.DoesNotContain(T("ASK_FOR_REVIEW"), Do("wait 0.5"));
+        Assert.DoesNotContain(Lang("ASK_FOR_REVIEW"), Do("wait 0.5"));
 
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_REVIEW", 3600);
         Restart();
         Do("wait 0.5");
-        Do("click " + T("ASK_LATER"));
+        Do("click " + Lang("ASK_LATER"));
         Do("quit");
         Assert.Equal(0, PlayerPrefs.GetInt("PLAYING_TIME_WITHOUT_REVIEW"));
 
         PlayerPrefs.SetInt("PLAYING_TIME_WITHOUT_REVIEW", 3600);
         Restart();
-        Assert.Contains(T("ASK_FOR_REVIEW"), Do("wait 0.5"));
+        Assert.Contains(Lang("ASK_FOR_REVIEW"), Do("wait 0.5"));
     }
 
     [Fact]

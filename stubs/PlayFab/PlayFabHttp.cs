@@ -24,9 +24,9 @@ namespace PlayFab.Internal
             }
         }
 
-        public static void Send(Action request)
+        public static void Send(Action answer)
         {
-            Instance.pending.Add(request);
+            Instance.pending.Add(answer);
         }
 
         void Update()
