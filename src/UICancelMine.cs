@@ -12,6 +12,6 @@ public class UICancelMine : MonoBehaviour
     {
         transform.SetParent(GameManager.Instance.levelGenerator.levelHolder.transform);
         // Cell coordinates map to 250 by 150 local units, e.g. cell (2,3) goes to (500,450).
-        transform.localPosition = new Vector3(location.x * 250, location.y * 150);
+        transform.localPosition = new Vector3(location.x * LevelGenerator.ROOM_STEP_X, location.y * LevelGenerator.ROOM_STEP_Y);
     }
 }

@@ -23,6 +23,6 @@ public class UIMineRoom : MonoBehaviour {
         this.transform.SetParent(GameManager.Instance.levelGenerator.levelHolder.transform);
         // Cells sit 250 units apart horizontally and 150 vertically in level-holder space, so cell
         // (2,3) lands at (500,450).
-        this.transform.localPosition = new Vector3(location.x * 250, location.y * 150);
+        this.transform.localPosition = new Vector3(location.x * LevelGenerator.ROOM_STEP_X, location.y * LevelGenerator.ROOM_STEP_Y);
     }
 }
