@@ -355,7 +355,7 @@ public class GameManager : MonoBehaviour, ISerializable
         }
         if (spawnPlayer)
         {
-            player = (Instantiate(PrefabManager.Instance.playerPrefab.gameObject) as GameObject).GetComponent<Player>();
+            player = Instantiate(PrefabManager.Instance.playerPrefab.gameObject).GetComponent<Player>();
             player.GetState().prefabName = PrefabManager.Instance.playerPrefab.name;
         }
 
@@ -410,7 +410,7 @@ public class GameManager : MonoBehaviour, ISerializable
 
         TurnNumber = 1;
 
-        player = (Instantiate(PrefabManager.Instance.playerPrefab.gameObject) as GameObject).GetComponent<Player>();
+        player = Instantiate(PrefabManager.Instance.playerPrefab.gameObject).GetComponent<Player>();
         player.GetState().prefabName = PrefabManager.Instance.playerPrefab.name;
 
         this.gameData.levelsData.Clear();
@@ -639,7 +639,7 @@ public class GameManager : MonoBehaviour, ISerializable
         // Score runs from 0 to 99. It counts floors already stored plus the discovered share of
         // the last stored floor, over MaxLevel. For example, 3 stored floors with 0.5 discovered
         // and MaxLevel 10 gives 99 * (2 + 0.5) / 10 = 24. A victory scores 100 instead.
-        return (int)(99 * (((float)(gameData.levelsData.Count - 1) + (float)gameData.levelsData[gameData.levelsData.Count - 1].GetLevelDiscoveredSize()) / (float)MaxLevel));
+        return (int)(99 * (((float)(gameData.levelsData.Count - 1) + gameData.levelsData[gameData.levelsData.Count - 1].GetLevelDiscoveredSize()) / (float)MaxLevel));
     }
 
     public void ContinueGame()
@@ -903,7 +903,7 @@ public class GameManager : MonoBehaviour, ISerializable
 
         battleManager.SetState(gameData.battleData);
 
-        this.player = (Instantiate(PrefabManager.Instance.GetPrefab(gameData.player.prefabName)) as GameObject).GetComponent<Player>();
+        this.player = Instantiate(PrefabManager.Instance.GetPrefab(gameData.player.prefabName)).GetComponent<Player>();
         player.SetState(gameData.player);
 
         UIManager.Instance.SetState(gameData.uiData);

@@ -449,18 +449,16 @@ public class LevelGenerator : MonoBehaviour
                     {
                         foreach (var y in x.levelStructInfo.structVariations[placement.variationIndex].rooms)
                         {
-                            var xTemp = x.levelStructInfo.structVariations[placement.variationIndex];
                             // Local cells are mirrored first and then offset by the placement,
                             // which matches SpawnStruct.
-                            fittedStructLocations.Add(xTemp.InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
+                            fittedStructLocations.Add(x.levelStructInfo.structVariations[placement.variationIndex].InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
                         }
 
                         if (!x.levelStructInfo.allowAlignStructsOnTop)
                         {
                             foreach (var y in x.levelStructInfo.structVariations[placement.variationIndex].rooms)
                             {
-                                var xTemp = x.levelStructInfo.structVariations[placement.variationIndex];
-                                inlineStructsLocations.Add(xTemp.InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
+                                inlineStructsLocations.Add(x.levelStructInfo.structVariations[placement.variationIndex].InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
                             }
                         }
 
@@ -472,8 +470,7 @@ public class LevelGenerator : MonoBehaviour
                                 // inline structs.
                                 if (y.type == RoomType.Unknown)
                                 {
-                                    var xTemp = x.levelStructInfo.structVariations[placement.variationIndex];
-                                    inlineStructNotAlignedLocations.Add(xTemp.InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
+                                    inlineStructNotAlignedLocations.Add(x.levelStructInfo.structVariations[placement.variationIndex].InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
                                 }
                             }
                         }
@@ -484,8 +481,7 @@ public class LevelGenerator : MonoBehaviour
                         {
                             foreach (var y in x.levelStructInfo.structVariations[placement.variationIndex].rooms)
                             {
-                                var xTemp = x.levelStructInfo.structVariations[placement.variationIndex];
-                                inlineStructsLocations.Add(xTemp.InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
+                                inlineStructsLocations.Add(x.levelStructInfo.structVariations[placement.variationIndex].InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
                             }
                         }
 
@@ -493,8 +489,7 @@ public class LevelGenerator : MonoBehaviour
                         {
                             foreach (var y in x.levelStructInfo.structVariations[placement.variationIndex].rooms)
                             {
-                                var xTemp = x.levelStructInfo.structVariations[placement.variationIndex];
-                                inlineStructNotAlignedLocations.Add(xTemp.InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
+                                inlineStructNotAlignedLocations.Add(x.levelStructInfo.structVariations[placement.variationIndex].InvertLocalCell(y.location, placement.isInvertedHorizontal, placement.isInvertedVertical) + placement.location);
                             }
                         }
                     }

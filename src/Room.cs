@@ -781,7 +781,7 @@ public class Room : MonoBehaviour, ISerializable
 		}
 		((EnemyData)roomCharacter.GetState()).prefabName = newEnemy.name;
 		// The enemy's side is chosen at random, left or right with equal chance.
-		Direction spawnOrientation = (Direction)(UnityEngine.Random.Range(0, 2) == 0 ? (int)Direction.Left : (int)Direction.Right);
+		Direction spawnOrientation = UnityEngine.Random.Range(0, 2) == 0 ? Direction.Left : Direction.Right;
 
 		roomCharacter.Init(this, spawnOrientation, true);
 		roomCharacter.transform.SetParent(spawnOrientation == Direction.Left ? leftCharacterHolder.transform : rightCharacterHolder.transform, false);
@@ -792,7 +792,7 @@ public class Room : MonoBehaviour, ISerializable
 	{
 		roomCharacter = Instantiate(PrefabManager.Instance.shopKeeperPrefab.gameObject).GetComponent<Shopkeeper>();
 		((ShopkeeperData)roomCharacter.GetState()).prefabName = PrefabManager.Instance.shopKeeperPrefab.name;
-		Direction spawnOrientation = (Direction)(UnityEngine.Random.Range(0, 2) == 0 ? (int)Direction.Left : (int)Direction.Right);
+		Direction spawnOrientation = UnityEngine.Random.Range(0, 2) == 0 ? Direction.Left : Direction.Right;
 
 		((Shopkeeper)roomCharacter).Init(this, spawnOrientation, levelNumber, true);
 		roomCharacter.transform.SetParent(spawnOrientation == Direction.Left ? leftCharacterHolder.transform : rightCharacterHolder.transform, false);
@@ -1144,7 +1144,7 @@ public class Room : MonoBehaviour, ISerializable
 			// Turn-based items are hooked into the level turn event as they are created.
 			GameManager.Instance.onLevelTurnWasMade += newItem.OnLevelTurn;
 		}
-		((ItemData)newItem.GetState()).prefabName = ((Object)item).name;
+		((ItemData)newItem.GetState()).prefabName = item.name;
 		// Each light item adds one light level. Darkness overlay alpha is (2 - clamp(level, 0, 2))
 		// * 30 / 255, so 0 lights gives 60/255, 1 gives 30/255 and 2 or more gives 0.
 		if (item.IsLight)

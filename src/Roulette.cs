@@ -128,8 +128,7 @@ public class Roulette : MonoBehaviour
 		}
 		
 		rouletteUI.ToggleControls(false);
-		float max = 1000; 
-		float rnd = UnityEngine.Random.Range(0, (int)max) / 10.0f;
+		float rnd = UnityEngine.Random.Range(0, 1000) / 10.0f;
 		float p = 0;
 		float randRot = 0f; 
 

@@ -30,8 +30,7 @@ public static class SaveLoad
 		{
 			BinaryFormatter bf = new BinaryFormatter();
 			using FileStream file = File.Open(Application.persistentDataPath + (isDailyChallenge ? DAILY_FILE_NAME : SAVE_FILE_NAME), FileMode.Open);
-			GameData savedGame = (GameData)bf.Deserialize(file);
-			return savedGame;
+			return (GameData)bf.Deserialize(file);
 		}
 
 		return null;

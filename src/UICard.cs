@@ -61,7 +61,7 @@ public class UICard : MonoBehaviour
 
             // More modifiers than additionalTags would run out of tags; each modifier's stat type
             // indexes tagsColors, so that array must cover every stat type.
-            foreach (StatModifier modifier in ((EquipmentCardInfo) card.cardInfo).statModifiers)
+            foreach (StatModifier modifier in cardInfo.statModifiers)
             {
                 currentlyUsedTags[0].tagText.text = modifier.ToString();
                 currentlyUsedTags[0].tagText.color = UIManager.AdjustTextColorToBackground(tagsColors[(int)modifier.statType]);
