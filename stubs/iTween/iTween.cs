@@ -27,7 +27,7 @@ public class iTween : MonoBehaviour
     }
 
     /// <summary>
-    /// Warms up the plugin for the object in the original; nothing needs preparing here.
+    /// Warms up the plugin for the object; nothing needs preparing here.
     /// </summary>
     public static void Init(GameObject target)
     {
@@ -65,7 +65,7 @@ public class iTween : MonoBehaviour
         foreach (DictionaryEntry entry in args)
             table[entry.Key.ToString().ToLower()] = entry.Value;
 
-        // As in the original, a new tween of the same kind (values aside) replaces the running one.
+        // As in the plugin, a new tween of the same kind (values aside) replaces the running one.
         if (kind != "value")
             foreach (iTween running in target.GetComponents<iTween>())
                 if (running.kind == kind)
